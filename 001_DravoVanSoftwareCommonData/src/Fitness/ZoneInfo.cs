@@ -153,7 +153,7 @@ namespace DravoVanSoftware.Common.Data.Fitness
                         float timeSeriesAvg = 0;
 
                         // NaN is passed as the empty marker, and NaN results are skipped below.
-                        NumericTimeDataSeries.MinMaxAvgRange(smoothedHeartRateTrack, range.Lower, range.Upper, pauses, Single.NaN, out min, out max, out avg, out timeSeriesMax, out timeSeriesAvg);
+                        Algorithm.NumericTimeDataSeries.MinMaxAvgRange(smoothedHeartRateTrack, range.Lower, range.Upper, pauses, Single.NaN, out min, out max, out avg, out timeSeriesMax, out timeSeriesAvg);
                         if (!Single.IsNaN(timeSeriesMax))
                         {
                             MaximumHeartRate = Math.Max(MaximumHeartRate, timeSeriesMax);

@@ -179,7 +179,7 @@ namespace DravoVanSoftware.Common.Data.Measurement
                 if (text.Length==0) return 0;
 
                 // Number is the whole leading number
-                int split = text.LastIndexOfAny("0123456789,.".ToCharArray());
+                int split = text.TrimEnd('.').LastIndexOfAny("0123456789,.".ToCharArray());
                 if (split==-1)
                     return 0;
                 if (split==text.Length-1) {
