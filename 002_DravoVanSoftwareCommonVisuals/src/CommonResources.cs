@@ -161,7 +161,7 @@ namespace DravoVanSoftware.Common.Visuals
          /// Its wording therefore stays identical to the unit label shown wherever energy values
          /// are formatted. Changing the Common_Label resources does not affect it.
          /// </summary>
-         public static string LabelCalories => Energy.Label(Energy.Units.Calories);
+         public static string LabelCalories => Energy.Label(Energy.Units.Kilocalorie);
 
          public static string LabelCategory => Common.Properties.Resources.Common_Label_Category;
 
@@ -209,7 +209,7 @@ namespace DravoVanSoftware.Common.Visuals
          /// Same source as LabelCalories: the kilojoule unit label from Energy. It is not a
          /// resource string, so it cannot be translated separately from the unit name.
          /// </summary>
-         public static string LabelEnergyKJ => Energy.Label(Energy.Units.KJ);
+         public static string LabelEnergyKJ => Energy.Label(Energy.Units.Kilojoule);
 
          public static string LabelEquipment => Common.Properties.Resources.Common_Label_Equipment;
 

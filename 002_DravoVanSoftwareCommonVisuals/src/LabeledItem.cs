@@ -42,5 +42,24 @@ namespace DravoVanSoftware.Common.Visuals
                 label = value;
             }
         }
+
+        /// <summary>
+        /// The text shown for an item: that of the first labeled item holding an equal item, or
+        /// the item's own text when no label holds it.
+        /// </summary>
+        public static string LabelForItem(ItemType item, System.Collections.Generic.IList<LabeledItem<ItemType>> labels)
+        {
+            if (labels != null)
+            {
+                foreach (LabeledItem<ItemType> labeledItem in labels)
+                {
+                    if (System.Collections.Generic.EqualityComparer<ItemType>.Default.Equals(labeledItem.Item, item))
+                        return labeledItem.ToString();
+                }
+            }
+            if (item == null)
+                return "";
+            return item.ToString();
+        }
     }
 }

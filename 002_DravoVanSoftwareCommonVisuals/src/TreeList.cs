@@ -913,7 +913,7 @@ namespace DravoVanSoftware.Common.Visuals
          {
             hScrollBar.Visible = true;
             hScrollBar.Maximum = totalColumnsWidth;
-            hScrollBar.LargeChange = drawRect.Width;
+            hScrollBar.LargeChange = Math.Max(0, drawRect.Width); // Mono can lay a popup's tree out narrower than its border.
             // Example: a visible width of 300 pixels scrolls 60 per arrow click.
             hScrollBar.SmallChange = hScrollBar.LargeChange / 5;
             // The user can only reach Maximum - LargeChange + 1, so Value is pulled back when the

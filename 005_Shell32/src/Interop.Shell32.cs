@@ -35,6 +35,7 @@ namespace Shell32
 		}
 	}
 
+#if false // duplicate of DShellFolderViewEvents in Interop.Shell32.2.cs, which is built
 	/// <summary>
 	/// These DispIds must match the dispatch numbers the shell uses when it raises each folder view
 	/// event.
@@ -82,6 +83,7 @@ namespace Shell32
 		[MethodImpl(MethodImplOptions.InternalCall)]
 		bool BeginDrag();
 	}
+#endif
 
 	/// <summary>
 	/// Exposes method used by DShellFolderViewEvents_Event to sink DShellFolderViewEvents events.

@@ -6,7 +6,7 @@ namespace DravoVanSoftware.Common.Data.Fitness
     /// <summary>
     /// One recorded or entered activity of the logbook. The host application implements it.
     /// </summary>
-    public interface IActivity : IGPSRouteItem
+    public interface IActivity : IGPSRouteItem, IExtensionData
     {
         string Name { get; set; }
         string Location { get; set; }

@@ -6,7 +6,7 @@ namespace DravoVanSoftware.Common.Data.Fitness
     /// <summary>
     /// A piece of equipment of the logbook, with its expected life.
     /// </summary>
-    public interface IEquipmentItem
+    public interface IEquipmentItem : IExtensionData
     {
         IList<IActivity> ActivitiesUsedWith { get; }
         bool InUse { get; set; }

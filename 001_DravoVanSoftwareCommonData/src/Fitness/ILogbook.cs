@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using DravoVanSoftware.Common.Data.Fitness.CustomData;
 
@@ -6,11 +7,28 @@ namespace DravoVanSoftware.Common.Data.Fitness
     /// <summary>
     /// The athlete's logbook. The host application implements it.
     /// </summary>
-    public interface ILogbook
+    public interface ILogbook : IExtensionData
     {
-        IList<IActivity> Activities { get; }
+        ObservableCollection<IActivity> Activities { get; }
         IList<IActivityCategory> ActivityCategories { get; }
-        IList<IEquipmentItem> Equipment { get; }
+        ObservableCollection<IEquipmentItem> Equipment { get; }
         ICustomDataFieldDefinitionList CustomDataFieldDefinitions { get; }
+
+        /// <summary>
+        /// The data the plug-in stored, or null.
+        /// </summary>
+        byte[] GetExtensionData(Guid pluginId);
+
+        void SetExtensionData(Guid pluginId, byte[] data);
+
+        /// <summary>
+        /// Saves the logbook to its file.
+        /// </summary>
+        void Save();
+
+        /// <summary>
+        /// Raised before the logbook is written, so that plug-ins can store their data.
+        /// </summary>
+        event EventHandler BeforeSave;
     }
 }

@@ -363,7 +363,7 @@ namespace DravoVanSoftware.Common.Visuals.Fitness
         private void SetImageMargins(ToolStripDropDownMenu target, bool imageMargin, bool checkMargin)
         {
             target.ShowImageMargin = imageMargin;
-            target.ShowCheckMargin = imageMargin;
+            target.ShowCheckMargin = checkMargin;
             foreach (ToolStripItem item in target.Items)
             {
                 ToolStripMenuItem menu = item as ToolStripMenuItem;
