@@ -60,7 +60,7 @@ namespace DravoVanSoftware.SportTracks.Host
 
             SplitContainer split = new SplitContainer();
             split.Dock = DockStyle.Fill;
-            split.SplitterDistance = 560;
+            Load += delegate { split.SplitterDistance = ClientSize.Width * 3 / 5; };
             split.Panel1.Controls.Add(activityList);
             split.Panel2.Controls.Add(detail);
 
