@@ -48,6 +48,8 @@ namespace DravoVanSoftware.Common.Data.Tests
             Assert.Equal("1:02:05", Time.ToString(TimeSpan.FromSeconds(3725)));
             Assert.Equal(TimeSpan.FromSeconds(3725), Time.ParseTimeSpan("1:02:05", true));
             Assert.Equal("minutes", Time.LabelPlural(Time.TimeRange.Minute));
+            Assert.Equal("0:06.0", Time.ToString(TimeSpan.FromSeconds(5.96), "0:00.0"));
+            Assert.Equal("1:02:05.5", Time.ToString(TimeSpan.FromSeconds(3725.5), "0:00.0"));
         }
     }
 }

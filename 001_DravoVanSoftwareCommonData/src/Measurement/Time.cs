@@ -82,6 +82,9 @@ namespace DravoVanSoftware.Common.Data.Measurement
                 // For example, "0:00.00" gives ms = 2, meaning hundredths.
                 ms = Math.Max(0, format.Length - decimalPos - 1);
                 format = format.Substring(0, decimalPos);
+                // Rounded here so that 5.96 s shown to tenths carries into the seconds: "0:06.0".
+                double unit = Math.Pow(10, 3 - Math.Min(3, ms));
+                time = TimeSpan.FromMilliseconds(Math.Round(time.TotalMilliseconds / unit) * unit);
             }
             string[] hmsParts = format.Split(new char[] { ':' });
             switch (hmsParts.Length)
