@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Collections;
 using DravoVanSoftware.Common.Data.Fitness;
 using DravoVanSoftware.Common.Visuals;
+using DravoVanSoftware.Common.Visuals.Fitness;
 using System.Xml;
 using System.Xml.XPath;
 using System.IO;

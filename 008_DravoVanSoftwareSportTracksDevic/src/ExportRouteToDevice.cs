@@ -9,6 +9,7 @@ namespace DravoVanSoftware.SportTracks.Device.GarminAPI
 	using System.IO;
 	using System.Windows.Forms;
 
+	using DravoVanSoftware.Common.Data;
 	using DravoVanSoftware.Common.Visuals;
 	using DravoVanSoftware.Common.Data.Fitness;
 	using DravoVanSoftware.Common.Visuals.Util;
@@ -210,6 +211,7 @@ namespace DravoVanSoftware.SportTracks.Device.GarminAPI
 				// This is the distance covered so far, so the first point gets 0 and the last gets
 				// the whole course length.
 				track.Trackpoint[childID].DistanceMeters = courseDistance;
+				track.Trackpoint[childID].DistanceMetersSpecified = true;
 				lastPoint = child.Value;
 				childID++;
 			}

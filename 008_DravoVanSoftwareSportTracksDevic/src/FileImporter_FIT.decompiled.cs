@@ -518,7 +518,7 @@ namespace DravoVanSoftware.SportTracks.Device.GarminAPI
 				if (customDataFieldDefinition == null)
 				{
 					customDataFieldDefinition = logbook.CustomDataFieldDefinitions.Add(ActivityRecoveryHRFieldId, CustomDataFieldDefinitions.StandardObjectType(typeof(DravoVanSoftware.Common.Data.Fitness.IActivity)), CustomDataFieldDefinitions.StandardDataType(CustomDataFieldDefinitions.StandardDataTypes.NumberDataTypeId), ResourceLookup.Label_Recovery_HeartRate);
-					customDataFieldDefinition.GroupAggregation = DravoVanSoftware.Common.Data.Fitness.CustomData.CustomDataFieldGroupAggregation.AggregationType.Total;
+					customDataFieldDefinition.GroupAggregation = DravoVanSoftware.Common.Data.Fitness.CustomData.CustomDataFieldGroupAggregation.AggregationType.Sum;
 					customDataFieldDefinition.Options = "#$x02|1|1";
 				}
 				((DravoVanSoftware.Common.Data.Fitness.CustomData.ICustomDataValueCollection)activity).SetCustomDataValue(customDataFieldDefinition, (object)num);
@@ -528,7 +528,7 @@ namespace DravoVanSoftware.SportTracks.Device.GarminAPI
 					if (customDataFieldDefinition == null)
 					{
 						customDataFieldDefinition = logbook.CustomDataFieldDefinitions.Add(ActivityRecoveryHRDecreaseFieldId, CustomDataFieldDefinitions.StandardObjectType(typeof(DravoVanSoftware.Common.Data.Fitness.IActivity)), CustomDataFieldDefinitions.StandardDataType(CustomDataFieldDefinitions.StandardDataTypes.NumberDataTypeId), ResourceLookup.Label_Recovery_HeartRate_Decrease);
-						customDataFieldDefinition.GroupAggregation = DravoVanSoftware.Common.Data.Fitness.CustomData.CustomDataFieldGroupAggregation.AggregationType.Total;
+						customDataFieldDefinition.GroupAggregation = DravoVanSoftware.Common.Data.Fitness.CustomData.CustomDataFieldGroupAggregation.AggregationType.Sum;
 						customDataFieldDefinition.Options = "#$x02|1|1";
 					}
 					((DravoVanSoftware.Common.Data.Fitness.CustomData.ICustomDataValueCollection)activity).SetCustomDataValue(customDataFieldDefinition, (object)num10);
@@ -536,7 +536,7 @@ namespace DravoVanSoftware.SportTracks.Device.GarminAPI
 					if (customDataFieldDefinition == null)
 					{
 						customDataFieldDefinition = logbook.CustomDataFieldDefinitions.Add(AthleteRecoveryHRDecreaseFieldId, CustomDataFieldDefinitions.StandardObjectType(typeof(DravoVanSoftware.Common.Data.Fitness.IAthleteInfoEntry)), CustomDataFieldDefinitions.StandardDataType(CustomDataFieldDefinitions.StandardDataTypes.NumberDataTypeId), ResourceLookup.Label_Recovery_HeartRate_Decrease);
-						customDataFieldDefinition.GroupAggregation = DravoVanSoftware.Common.Data.Fitness.CustomData.CustomDataFieldGroupAggregation.AggregationType.Total;
+						customDataFieldDefinition.GroupAggregation = DravoVanSoftware.Common.Data.Fitness.CustomData.CustomDataFieldGroupAggregation.AggregationType.Sum;
 						customDataFieldDefinition.Options = "#$x02|1|1";
 					}
 					((DravoVanSoftware.Common.Data.Fitness.CustomData.ICustomDataValueCollection)logbook.Athlete.InfoEntries.EntryForDate(activity.StartTime)).SetCustomDataValue(customDataFieldDefinition, (object)num10);

@@ -7,6 +7,7 @@ using System.Xml.Schema;
 using System.Xml.Serialization;
 using DravoVanSoftware.Common.Data;
 using DravoVanSoftware.Common.Data.Algorithm;
+using NumericTimeDataSeries = DravoVanSoftware.Common.Data.NumericTimeDataSeries;
 using DravoVanSoftware.Common.Data.Fitness;
 using DravoVanSoftware.Common.Data.GPS;
 using DravoVanSoftware.Common.Visuals;

@@ -67,7 +67,9 @@ namespace DravoVanSoftware.SportTracks.Device.GarminAPI
          ProcessStartInfo psi = new ProcessStartInfo(regAsm, "/codebase \"" + thisDLL + "\"");
          psi.WindowStyle = ProcessWindowStyle.Hidden;
          psi.ErrorDialog = false;
-         Process.Start(psi);
+         // Where there is no regasm (Mono has none), there is no COM to register with.
+         if (System.IO.File.Exists(regAsm))
+            Process.Start(psi);
       }
 
       public static Plugin Instance

@@ -1,6 +1,7 @@
 namespace DravoVanSoftware.SportTracks.Device.GarminAPI.Xml
 {
 	using System;
+	using DravoVanSoftware.Common.Data;
 	using DravoVanSoftware.Common.Data.Fitness;
 	using DravoVanSoftware.Common.Data.GPS;
 
