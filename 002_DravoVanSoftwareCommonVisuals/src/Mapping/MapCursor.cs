@@ -8,8 +8,16 @@ namespace DravoVanSoftware.Common.Visuals.Mapping {
     /// </summary>
     public class MapCursor
     {
-        private const string OpenHandCursorUrl = "http://maps.google.com/intl/en_us/mapfiles/openhand.cur";
-        private const string CloseHandCursorUrl = "http://maps.google.com/intl/en_us/mapfiles/closedhand.cur";
+        private static readonly string OpenHandCursorUrl = CursorBaseUrl() + "openhand.cur";
+        private static readonly string CloseHandCursorUrl = CursorBaseUrl() + "closedhand.cur";
+
+        /// <summary>
+        /// The folder the hand cursors are loaded from: the MapCursorBaseUrl application setting,
+        /// by default the map server's.
+        /// </summary>
+        private static string CursorBaseUrl() {
+            return System.Configuration.ConfigurationManager.AppSettings["MapCursorBaseUrl"] ?? "http://maps.google.com/intl/en_us/mapfiles/";
+        }
 
         private Uri url;
         private StandardTypes type;

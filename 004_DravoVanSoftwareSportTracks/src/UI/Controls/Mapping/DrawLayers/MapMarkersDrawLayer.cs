@@ -301,8 +301,8 @@ namespace DravoVanSoftware.SportTracks.UI.Controls.Mapping.DrawLayers
                 }
 
                 List<MapMarker> removedMarkers = new List<MapMarker>(markers.Values);
-                markers.Clear();
                 InvalidateOverlays(removedMarkers);
+                markers.Clear();
                 markersDrawInfo = CreateDrawInfo();
                 return changed;
             }

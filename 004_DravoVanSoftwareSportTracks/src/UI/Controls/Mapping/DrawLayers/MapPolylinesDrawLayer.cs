@@ -227,8 +227,8 @@ namespace DravoVanSoftware.SportTracks.UI.Controls.Mapping.DrawLayers
       // Copied before clearing because the area to repaint is found from the polylines, which must
       // still be present when draw info is computed.
       List<MapPolyline> toInvalidate = new List<MapPolyline>(polylines.Values);
-      polylines.Clear();
       InvalidateOverlays(toInvalidate);
+      polylines.Clear();
       markersDrawInfo.Clear();
       return true;
     }
