@@ -134,7 +134,7 @@ namespace DravoVanSoftware.SportTracks.Weather.Wunderground {
         /// <summary>
         /// Also used as the Referer and as the prefix for the relative links on a results page.
         /// </summary>
-        private static string ServiceUrl = "http://english.wunderground.com";
+        private static string ServiceUrl = ServiceSettings.ServiceUrl;
         private IList<Location> locations;
 
         private class htmlTags {

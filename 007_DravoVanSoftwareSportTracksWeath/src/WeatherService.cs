@@ -20,7 +20,7 @@ namespace DravoVanSoftware.SportTracks.Weather.Wunderground
    /// </summary>
    internal class WeatherService
     {
-        private static string ServiceUrl = "http://english.wunderground.com";
+        private static string ServiceUrl = ServiceSettings.ServiceUrl;
 
         /// <summary>
         /// Markers searched for in the page with plain IndexOf; any change in the page markup makes

@@ -111,7 +111,7 @@ namespace DravoVanSoftware.SportTracks.Weather.Wunderground.UI {
                         | System.Windows.Forms.AnchorStyles.Left)
                         | System.Windows.Forms.AnchorStyles.Right)));
             this.treeLocations.BackColor = System.Drawing.Color.Transparent;
-            this.treeLocations.Border = DravoVanSoftware.Common.Visuals.ControlBorder.Style.Flat;
+            this.treeLocations.Border = DravoVanSoftware.Common.Visuals.ControlBorder.Style.Square;
             this.treeLocations.CheckBoxes = false;
             this.treeLocations.DefaultIndent = 15;
             this.treeLocations.DefaultRowHeight = -1;
@@ -119,7 +119,7 @@ namespace DravoVanSoftware.SportTracks.Weather.Wunderground.UI {
             this.treeLocations.Location = new System.Drawing.Point(15, 65);
             this.treeLocations.MultiSelect = false;
             this.treeLocations.Name = "treeLocations";
-            this.treeLocations.NumHeaderRows = DravoVanSoftware.Common.Visuals.TreeList.HeaderRows.Zero;
+            this.treeLocations.NumHeaderRows = DravoVanSoftware.Common.Visuals.TreeList.HeaderRows.None;
             this.treeLocations.NumLockedColumns = 0;
             this.treeLocations.RowAlternatingColors = false;
             this.treeLocations.RowHotlightColor = System.Drawing.Color.FromArgb(((int) (((byte) (200)))), ((int) (((byte) (51)))), ((int) (((byte) (94)))), ((int) (((byte) (168)))));
