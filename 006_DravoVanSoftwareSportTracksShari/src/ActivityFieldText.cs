@@ -315,7 +315,7 @@ namespace DravoVanSoftware.SportTracks.Sharing.TwitterPlugin
 
     private string EnergyText(double calories, Energy.Units units)
     {
-      double display = Energy.Convert(calories, Energy.Units.Calories, units);
+      double display = Energy.Convert(calories, Energy.Units.Kilocalorie, units);
 
       // N0 rounds to a whole number with group separators.
       string text = display.ToString("N0") + " " + Energy.Label(units);

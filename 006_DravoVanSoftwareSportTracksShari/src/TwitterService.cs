@@ -3,6 +3,7 @@ using System.Xml;
 using System.Net;
 using System.IO;
 using System.Web;
+using System.Configuration;
 using DravoVanSoftware.Common.Visuals.Util;
 
 namespace DravoVanSoftware.SportTracks.Sharing.TwitterPlugin
@@ -11,9 +12,13 @@ namespace DravoVanSoftware.SportTracks.Sharing.TwitterPlugin
     {		
         // This is the entry point we use to authenticate with Twitter on behalf
 		// of all users.
-        private const string GetAccessTokenUrl = "https://www.plugin-api.example/api/twitter/get-access-token.php?token={0}";
-	    private const string GetProfileInfoUrl = "https://www.plugin-api.example/api/twitter/get-profile-info.php?token={0}&token_secret={1}";
-        private const string SendTweetUrl = "https://www.plugin-api.example/api/twitter/send-tweet.php?token={0}&token_secret={1}&text={2}";
+        /// <summary>
+        /// The relay's base address: the host's "TwitterRelayUrl" setting, else the vendor's own.
+        /// </summary>
+        internal static string RelayUrl = ConfigurationManager.AppSettings["TwitterRelayUrl"] ?? "https://www.plugin-api.example/api/twitter/";
+        private static string GetAccessTokenUrl { get { return RelayUrl + "get-access-token.php?token={0}"; } }
+	    private static string GetProfileInfoUrl { get { return RelayUrl + "get-profile-info.php?token={0}&token_secret={1}"; } }
+        private static string SendTweetUrl { get { return RelayUrl + "send-tweet.php?token={0}&token_secret={1}&text={2}"; } }
 
         private static int absoluteMaxTweetLength = 140;
 		private static int defaultTimeout = 10;
