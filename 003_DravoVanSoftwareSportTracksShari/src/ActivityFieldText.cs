@@ -354,7 +354,7 @@ namespace DravoVanSoftware.SportTracks.Sharing.FacebookPlugin
         {
             // "N0" rounds to a whole number with group separators, e.g. 1234.6 gives "1,235" in an
             // English culture.
-            return Energy.Convert(calories, Energy.Units.Calorie, units).ToString("N0") + " " + Energy.Label(units);
+            return Energy.Convert(calories, Energy.Units.Kilocalorie, units).ToString("N0") + " " + Energy.Label(units);
         }
 
         private static string CategoryPath(IActivityCategory category, bool includeRoot)

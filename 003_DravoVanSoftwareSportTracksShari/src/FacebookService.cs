@@ -8,6 +8,7 @@ using System.Text;
 using DravoVanSoftware.Common.Data.Fitness;
 using System.Web;
 using System.Collections;
+using System.Configuration;
 
 namespace DravoVanSoftware.SportTracks.Sharing.FacebookPlugin
 {
@@ -15,9 +16,13 @@ namespace DravoVanSoftware.SportTracks.Sharing.FacebookPlugin
     {
         private const int RequestTimeoutSeconds = 30;
 
-        private const String GetProfileUrl = "https://graph.facebook.com/{0}?access_token={1}";
+        /// <summary>
+        /// The Graph base address: the host's "FacebookGraphUrl" setting, else Facebook's own.
+        /// </summary>
+        internal static String GraphUrl = ConfigurationManager.AppSettings["FacebookGraphUrl"] ?? "https://graph.facebook.com/";
+        private static String GetProfileUrl { get { return GraphUrl + "{0}?access_token={1}"; } }
         private const String ProfileImageUrl = "http://graph.facebook.com/{0}/picture?type=square";
-        private const String FeedUrl = "https://graph.facebook.com/{0}/feed";
+        private static String FeedUrl { get { return GraphUrl + "{0}/feed"; } }
 
         private const String FeedCreateParams = "access_token={0}&message={1}&picture={2}&link={3}&name={4}&caption={5}&description={6}";
         
