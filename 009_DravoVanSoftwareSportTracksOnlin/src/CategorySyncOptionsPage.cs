@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using DravoVanSoftware.Common.Visuals;
 using System.ComponentModel;
-using DravoVanSoftware.Common.Visuals.TreeList;
+using static DravoVanSoftware.Common.Visuals.TreeList;
 using System.Drawing;
 using Data = DravoVanSoftware.Common.Data;
 using Fitness = DravoVanSoftware.Common.Visuals.Fitness;
@@ -115,7 +115,7 @@ namespace DravoVanSoftware.SportTracks.OnlineSyncPlugin
 			// Create all the possible sharing settings
 			ActivityCategorySyncInfo.Sharing[] sharingOptions = {
 																 ActivityCategorySyncInfo.Sharing.Default,
-																 ActivityCategorySyncInfo.Sharing.Undefined,
+																 ActivityCategorySyncInfo.Sharing.None,
 																 ActivityCategorySyncInfo.Sharing.Private,
 																 ActivityCategorySyncInfo.Sharing.Friends,
 																 ActivityCategorySyncInfo.Sharing.Public
@@ -143,7 +143,7 @@ namespace DravoVanSoftware.SportTracks.OnlineSyncPlugin
 				// Only moves to or from Undefined mark activities. For example, Private to Public
 				// is only saved, while Undefined to Private also marks every activity under the
 				// category.
-				if (prevSharing != syncInfo.Share && (prevSharing == ActivityCategorySyncInfo.Sharing.Undefined || syncInfo.Share == ActivityCategorySyncInfo.Sharing.Undefined)) MarkActivitiesChanged(category);
+				if (prevSharing != syncInfo.Share && (prevSharing == ActivityCategorySyncInfo.Sharing.None || syncInfo.Share == ActivityCategorySyncInfo.Sharing.None)) MarkActivitiesChanged(category);
 			});
 		}
 		#endregion

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Text;
 using DravoVanSoftware.Common.Data.Fitness;
-using DravoVanSoftware.SportTracks.OnlineSyncPlugin.Service.RemoteService;
+using static DravoVanSoftware.SportTracks.OnlineSyncPlugin.Service.RemoteService;
 using System.Xml;
 using System.Diagnostics;
 

@@ -280,7 +280,7 @@ namespace DravoVanSoftware.SportTracks.OnlineSyncPlugin.Service
                 WriteNameStringValue(writer, "notes", activity.Notes);
                 // Calories are stored in kilocalories locally but sent as kilojoules. The reader
                 // takes "calories" back as kilojoules.
-                WriteNameDoubleValue(writer, "calories", Energy.Convert((double)activity.TotalCalories, Energy.Units.KiloCalories, Energy.Units.KiloJoules));
+                WriteNameDoubleValue(writer, "calories", Energy.Convert((double)activity.TotalCalories, Energy.Units.Kilocalorie, Energy.Units.Kilojoule));
 
                 IZoneCategory climbZone = Plugin.Instance.Application.DisplayOptions.SelectedClimbZone;
                 // With no climb zone selected, the entered ascent and descent totals are sent.
@@ -341,7 +341,7 @@ namespace DravoVanSoftware.SportTracks.OnlineSyncPlugin.Service
                         WriteNameStringValue(writer, "start_time", ToDateTime(lapInfo.StartTime, activity.TimeZoneUtcOffset));
                         WriteNameFloatValue(writer, "distance", lapInfo.LapDistanceMeters);
                         WriteNameDoubleValue(writer, "duration", lapInfo.LapElapsed.TotalSeconds);
-                        WriteNameDoubleValue(writer, "calories", Energy.Convert((double)activity.Laps[i].TotalCalories, Energy.Units.KiloCalories, Energy.Units.KiloJoules));
+                        WriteNameDoubleValue(writer, "calories", Energy.Convert((double)activity.Laps[i].TotalCalories, Energy.Units.Kilocalorie, Energy.Units.Kilojoule));
                         // Average speed is skipped for a zero-length lap to avoid dividing by
                         // zero. For example, 1000 m in 250 s gives 4 m/s.
                         if (lapInfo.LapElapsed.TotalSeconds>0) WriteNameDoubleValue(writer, "avg_speed", lapInfo.LapDistanceMeters / lapInfo.LapElapsed.TotalSeconds);

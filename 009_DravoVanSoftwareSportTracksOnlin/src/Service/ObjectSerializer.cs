@@ -9,6 +9,19 @@ namespace DravoVanSoftware.SportTracks.OnlineSyncPlugin.Service
 	/// </summary>
 	abstract class ObjectSerializer : JsonConverter
 	{
+		/// <summary>
+		/// The serializers only write upload data; replies are read as JObject.
+		/// </summary>
+		public override bool CanRead
+		{
+			get { return false; }
+		}
+
+		public override object ReadJson(JsonReader reader, Type objectType, object existingValue, JsonSerializer serializer)
+		{
+			throw new NotSupportedException();
+		}
+
 		protected void WriteNameFloatZeroValue(JsonWriter writer, string name, float value)
 		{
 			if (value == 0) return;

@@ -12,7 +12,6 @@ using DravoVanSoftware.Common.Visuals.Fitness;
 using DravoVanSoftware.SportTracks.OnlineSyncPlugin.Properties;
 using DravoVanSoftware.SportTracks.OnlineSyncPlugin.Service;
 using DravoVanSoftware.Common.Visuals;
-using DravoVanSoftware.SportTracks.OnlineSyncPlugin.UI;
 
 
 namespace DravoVanSoftware.SportTracks.OnlineSyncPlugin.Sync
@@ -266,7 +265,7 @@ namespace DravoVanSoftware.SportTracks.OnlineSyncPlugin.Sync
             activity.AveragePowerWattsEntered = !float.IsNaN(activityData.avgPower) ? activityData.avgPower : 0;
             activity.MaximumPowerWattsEntered = !float.IsNaN(activityData.maxPower) ? activityData.maxPower : 0;
             // The remote energy is in kilojoules and is converted to kilocalories for the logbook.
-            activity.TotalCalories = (float)Energy.Convert(activityData.kilojoules, Energy.Units.Kilojoules, Energy.Units.Kilocalories);
+            activity.TotalCalories = (float)Energy.Convert(activityData.kilojoules, Energy.Units.Kilojoule, Energy.Units.Kilocalorie);
             activity.Notes = activityData.notes;
             activity.Name = activityData.name;
 
@@ -293,7 +292,7 @@ namespace DravoVanSoftware.SportTracks.OnlineSyncPlugin.Sync
                 // Lap fields whose remote value is NaN are left as they are instead of being set
                 // to zero.
                 if (!float.IsNaN(lapData.kilojoules))
-                    lapInfo.TotalCalories = (float)Energy.Convert(lapData.kilojoules, Energy.Units.Kilojoules, Energy.Units.Kilocalories);
+                    lapInfo.TotalCalories = (float)Energy.Convert(lapData.kilojoules, Energy.Units.Kilojoule, Energy.Units.Kilocalorie);
                 if (!float.IsNaN(lapData.avgHeartRate))
                     lapInfo.AverageHeartRatePerMinute = lapData.avgHeartRate;
                 if (!float.IsNaN(lapData.avgCadence))

@@ -6,7 +6,7 @@ using System.Threading;
 
 using DravoVanSoftware.Common.Data;
 using DravoVanSoftware.Common.Data.Fitness;
-using DravoVanSoftware.SportTracks.OnlineSyncPlugin.Service.RemoteService;
+using static DravoVanSoftware.SportTracks.OnlineSyncPlugin.Service.RemoteService;
 
 namespace DravoVanSoftware.SportTracks.OnlineSyncPlugin.Sync
 {
@@ -141,6 +141,7 @@ namespace DravoVanSoftware.SportTracks.OnlineSyncPlugin.Sync
                 lock (this)
                 {
                     workerContext = null;
+                    operations.Clear();
                 }
                 OnPropertyChanged("IsWorking");
                 return;
