@@ -11,11 +11,11 @@ namespace DravoVanSoftware.SportTracks.Host
     /// <summary>
     /// An activity of the host's logbook.
     /// </summary>
-    public class Activity : ExtensionDataItem, IActivity, ICustomDataValueCollection
+    public class Activity : ExtensionDataItem, IActivity, ICustomDataValueCollection, IRoute
     {
-        private string name;
-        private string location;
-        private string notes;
+        private string name = "";
+        private string location = "";
+        private string notes = "";
         private IActivityCategory category;
         private DateTime startTime;
         private bool hasStartTime = true;
@@ -54,7 +54,8 @@ namespace DravoVanSoftware.SportTracks.Host
         public string Notes
         {
             get { return notes; }
-            set { notes = value; }
+            // Like the application's, an activity's notes are never null ("" when there are none).
+            set { notes = value != null ? value : ""; }
         }
 
         public IActivityCategory Category
@@ -67,6 +68,14 @@ namespace DravoVanSoftware.SportTracks.Host
         {
             get { return startTime; }
             set { startTime = value; }
+        }
+
+        private TimeSpan timeZoneUtcOffset = TimeSpan.Zero;
+
+        public TimeSpan TimeZoneUtcOffset
+        {
+            get { return timeZoneUtcOffset; }
+            set { timeZoneUtcOffset = value; }
         }
 
         public bool HasStartTime
@@ -209,6 +218,38 @@ namespace DravoVanSoftware.SportTracks.Host
             get { return distanceMarkersMeters; }
         }
 
+        /// <summary>
+        /// The host has no route list of its own: an activity's GPS track is the route that route
+        /// actions (such as sending a course to a device) work on, named by the activity.
+        /// </summary>
+        string IRoute.Name
+        {
+            get { return !string.IsNullOrEmpty(name) ? name : startTime.ToLocalTime().ToString("yyyy-MM-dd HHmm"); }
+            set { name = value; }
+        }
+
+        public float TotalDistanceMeters
+        {
+            get { return gpsRoute != null ? gpsRoute.TotalDistanceMeters : 0; }
+        }
+
+        private ActivityMetadata metadata = new ActivityMetadata();
+        private string referenceId = Guid.NewGuid().ToString();
+
+        /// <summary>
+        /// A new activity gets a new id; the file keeps it.
+        /// </summary>
+        public string ReferenceId
+        {
+            get { return referenceId; }
+            set { referenceId = value; }
+        }
+
+        public IActivityMetadata Metadata
+        {
+            get { return metadata; }
+        }
+
         public object GetCustomDataValue(ICustomDataFieldDefinition fieldDefinition)
         {
             object value;
@@ -219,6 +260,30 @@ namespace DravoVanSoftware.SportTracks.Host
         public void SetCustomDataValue(ICustomDataFieldDefinition fieldDefinition, object value)
         {
             customDataValues[fieldDefinition] = value;
+        }
+    }
+
+    /// <summary>
+    /// Where an activity came from.
+    /// </summary>
+    public class ActivityMetadata : IActivityMetadata
+    {
+        private string source;
+        private DateTime modified = DateTime.UtcNow;
+
+        public string Source
+        {
+            get { return source; }
+            set { source = value; }
+        }
+
+        /// <summary>
+        /// Set by whoever changes the item (the host stand-in has no editing of its own).
+        /// </summary>
+        public DateTime Modified
+        {
+            get { return modified; }
+            set { modified = value; }
         }
     }
 

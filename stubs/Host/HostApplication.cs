@@ -65,6 +65,26 @@ namespace DravoVanSoftware.SportTracks.Host
             set { mainWindow = value; }
         }
 
+        public event EventHandler MainWindowShown;
+
+        /// <summary>
+        /// Called by the main window once it is first shown.
+        /// </summary>
+        public void OnMainWindowShown()
+        {
+            if (MainWindowShown != null)
+            {
+                MainWindowShown(this, EventArgs.Empty);
+            }
+        }
+
+        private HostConfiguration configuration = new HostConfiguration();
+
+        public IConfiguration Configuration
+        {
+            get { return configuration; }
+        }
+
         public bool IsLicensed
         {
             get { return false; }
@@ -84,6 +104,7 @@ namespace DravoVanSoftware.SportTracks.Host
         private InternetSettings internetSettings = new InternetSettings();
         private Length.Units distanceUnits = Length.Units.Kilometer;
         private Energy.Units energyUnits = Energy.Units.Kilocalorie;
+        private Temperature.Units temperatureUnits = Temperature.Units.Celsius;
 
         public event PropertyChangedEventHandler PropertyChanged;
 
@@ -108,6 +129,22 @@ namespace DravoVanSoftware.SportTracks.Host
         public Energy.Units EnergyUnits
         {
             get { return energyUnits; }
+        }
+
+        /// <summary>
+        /// The units temperatures are shown in.
+        /// </summary>
+        public Temperature.Units TemperatureUnits
+        {
+            get { return temperatureUnits; }
+            set
+            {
+                temperatureUnits = value;
+                if (PropertyChanged != null)
+                {
+                    PropertyChanged(this, new PropertyChangedEventArgs("TemperatureUnits"));
+                }
+            }
         }
     }
 
@@ -143,11 +180,36 @@ namespace DravoVanSoftware.SportTracks.Host
     }
 
     /// <summary>
+    /// The host's folders: web files are cached in WebFiles beside the host.
+    /// </summary>
+    public class HostConfiguration : IConfiguration
+    {
+        public string CommonWebFilesFolder
+        {
+            get { return System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "WebFiles"); }
+        }
+    }
+
+    /// <summary>
     /// The activity list shows every category.
     /// </summary>
     public class DisplayOptions : IDisplayOptions
     {
+        private ActivityCategory allActivities = new ActivityCategory("My Activities");
+
+        /// <summary>
+        /// Every category is shown, so the filter is the root category, whose units (km) the
+        /// plug-ins use for a summary of several activities.
+        /// </summary>
         public IActivityCategory SelectedCategoryFilter
+        {
+            get { return allActivities; }
+        }
+
+        /// <summary>
+        /// No climb zones: climbs are the entered totals.
+        /// </summary>
+        public IZoneCategory SelectedClimbZone
         {
             get { return null; }
         }

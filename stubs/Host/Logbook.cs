@@ -6,6 +6,7 @@ using System.Drawing;
 using DravoVanSoftware.Common.Data;
 using DravoVanSoftware.Common.Data.Fitness;
 using DravoVanSoftware.Common.Data.Fitness.CustomData;
+using DravoVanSoftware.Common.Data.Measurement;
 
 namespace DravoVanSoftware.SportTracks.Host
 {
@@ -40,9 +41,9 @@ namespace DravoVanSoftware.SportTracks.Host
     public class Logbook : ExtensionDataItem, ILogbook
     {
         private string fileName;
-        private ObservableCollection<IActivity> activities = new ObservableCollection<IActivity>();
+        private ActivityList activities = new ActivityList();
         private IList<IActivityCategory> activityCategories = new List<IActivityCategory>();
-        private ObservableCollection<IEquipmentItem> equipment = new ObservableCollection<IEquipmentItem>();
+        private EquipmentList equipment = new EquipmentList();
         private CustomDataFieldDefinitionList customDataFieldDefinitions = new CustomDataFieldDefinitionList();
         private IDictionary<Guid, byte[]> extensionData = new Dictionary<Guid, byte[]>();
         private ZoneCategory heartRateZones = new ZoneCategory("Heart rate");
@@ -75,7 +76,7 @@ namespace DravoVanSoftware.SportTracks.Host
             set { fileName = value; }
         }
 
-        public ObservableCollection<IActivity> Activities
+        public ActivityCollection Activities
         {
             get { return activities; }
         }
@@ -85,7 +86,7 @@ namespace DravoVanSoftware.SportTracks.Host
             get { return activityCategories; }
         }
 
-        public ObservableCollection<IEquipmentItem> Equipment
+        public EquipmentCollection Equipment
         {
             get { return equipment; }
         }
@@ -93,6 +94,24 @@ namespace DravoVanSoftware.SportTracks.Host
         public ICustomDataFieldDefinitionList CustomDataFieldDefinitions
         {
             get { return customDataFieldDefinitions; }
+        }
+
+        private Athlete athlete = new Athlete();
+
+        public IAthlete Athlete
+        {
+            get { return athlete; }
+        }
+
+        private string referenceId = Guid.NewGuid().ToString();
+
+        /// <summary>
+        /// A new logbook gets a new id; the file keeps it.
+        /// </summary>
+        public string ReferenceId
+        {
+            get { return referenceId; }
+            set { referenceId = value; }
         }
 
         public IDictionary<Guid, byte[]> ExtensionData
@@ -134,9 +153,22 @@ namespace DravoVanSoftware.SportTracks.Host
         private IList<IActivityCategory> subCategories = new List<IActivityCategory>();
         private float stoppedMetersPerSecond = 0.5f;
 
+        private string referenceId = Guid.NewGuid().ToString();
+
         public ActivityCategory(string name)
         {
             this.name = name;
+            // Runs show a pace, as the activity list does; other categories a speed.
+            speedUnits = name == ActivityCategories.Label(ActivityCategories.StandardCategory.Run) ? Speed.Units.Pace : Speed.Units.Speed;
+        }
+
+        /// <summary>
+        /// A new category gets a new id; the file keeps it.
+        /// </summary>
+        public string ReferenceId
+        {
+            get { return referenceId; }
+            set { referenceId = value; }
         }
 
         public string Name
@@ -154,6 +186,53 @@ namespace DravoVanSoftware.SportTracks.Host
         {
             get { return stoppedMetersPerSecond; }
             set { stoppedMetersPerSecond = value; }
+        }
+
+        private ActivityCategory parent;
+        private Length.Units distanceUnits = Length.Units.Kilometer;
+        private Speed.Units speedUnits = Speed.Units.Speed;
+        private Length paceDistance = new Length(1, Length.Units.Kilometer);
+        private Length speedDistance = new Length(1, Length.Units.Kilometer);
+
+        /// <summary>
+        /// Set when the category is added below another.
+        /// </summary>
+        public IActivityCategory Parent
+        {
+            get { return parent; }
+        }
+
+        public Length.Units DistanceUnits
+        {
+            get { return distanceUnits; }
+            set { distanceUnits = value; }
+        }
+
+        public Speed.Units SpeedUnits
+        {
+            get { return speedUnits; }
+            set { speedUnits = value; }
+        }
+
+        public Length PaceDistance
+        {
+            get { return paceDistance; }
+            set { paceDistance = value; }
+        }
+
+        public Length SpeedDistance
+        {
+            get { return speedDistance; }
+            set { speedDistance = value; }
+        }
+
+        /// <summary>
+        /// Adds a sub-category below this one.
+        /// </summary>
+        public void AddSubCategory(ActivityCategory category)
+        {
+            category.parent = this;
+            subCategories.Add(category);
         }
 
         public override string ToString()
@@ -221,6 +300,166 @@ namespace DravoVanSoftware.SportTracks.Host
         {
             get { return extraKilometersUsed; }
             set { extraKilometersUsed = value; }
+        }
+
+        private string referenceId = Guid.NewGuid().ToString();
+        private IEquipmentItem partOf;
+        private string type = "";
+        private string brand = "";
+        private string model = "";
+        private string notes = "";
+        private string purchaseLocation = "";
+        private string purchasePrice = "";
+        private float weightKilograms;
+        private Weight.Units weightUnits = Weight.Units.Gram;
+        private IWebImage photo;
+        private ActivityMetadata metadata = new ActivityMetadata();
+
+        public string ReferenceId
+        {
+            get { return referenceId; }
+            set { referenceId = value; }
+        }
+
+        /// <summary>
+        /// The item's own name, else its brand and model.
+        /// </summary>
+        string IEquipmentItem.Name
+        {
+            get { return name != null && name.Length > 0 ? name : (brand + " " + model).Trim(); }
+        }
+
+        public IEquipmentItem PartOf
+        {
+            get { return partOf; }
+            set { partOf = value; }
+        }
+
+        public string Type
+        {
+            get { return type; }
+            set { type = value ?? ""; }
+        }
+
+        public string Brand
+        {
+            get { return brand; }
+            set { brand = value ?? ""; }
+        }
+
+        public string Model
+        {
+            get { return model; }
+            set { model = value ?? ""; }
+        }
+
+        public string Notes
+        {
+            get { return notes; }
+            set { notes = value ?? ""; }
+        }
+
+        public string PurchaseLocation
+        {
+            get { return purchaseLocation; }
+            set { purchaseLocation = value ?? ""; }
+        }
+
+        public string PurchasePrice
+        {
+            get { return purchasePrice; }
+            set { purchasePrice = value ?? ""; }
+        }
+
+        public float WeightKilograms
+        {
+            get { return weightKilograms; }
+            set { weightKilograms = value; }
+        }
+
+        public Weight.Units WeightUnits
+        {
+            get { return weightUnits; }
+            set { weightUnits = value; }
+        }
+
+        public IWebImage Photo
+        {
+            get { return photo; }
+            set { photo = value; }
+        }
+
+        /// <summary>
+        /// The host keeps no separate thumbnail; it is the photo.
+        /// </summary>
+        public IWebImage PhotoThumbnail
+        {
+            get { return photo; }
+        }
+
+        public IActivityMetadata Metadata
+        {
+            get { return metadata; }
+        }
+
+        /// <summary>
+        /// Where the photo is: a file or web address.
+        /// </summary>
+        public string PhotoUrl
+        {
+            get { return photo != null ? photo.Url : null; }
+            set { photo = value != null && value.Length > 0 ? new WebImage(value) : null; }
+        }
+    }
+
+    /// <summary>
+    /// A picture by its address.
+    /// </summary>
+    public class WebImage : IWebImage
+    {
+        private string referenceId = Guid.NewGuid().ToString();
+        private string url;
+
+        public WebImage(string url)
+        {
+            this.url = url;
+        }
+
+        public string ReferenceId
+        {
+            get { return referenceId; }
+        }
+
+        public string Url
+        {
+            get { return url; }
+        }
+    }
+
+    /// <summary>
+    /// The logbook's activities; Add(startTime) makes a host Activity.
+    /// </summary>
+    public class ActivityList : ActivityCollection
+    {
+        public override IActivity Add(DateTime startTime)
+        {
+            Activity activity = new Activity();
+            activity.StartTime = startTime;
+            Add(activity);
+            return activity;
+        }
+    }
+
+    /// <summary>
+    /// The logbook's equipment; Add() makes a host EquipmentItem.
+    /// </summary>
+    public class EquipmentList : EquipmentCollection
+    {
+        public override IEquipmentItem Add()
+        {
+            EquipmentItem item = new EquipmentItem();
+            Add(item);
+            return item;
         }
     }
 

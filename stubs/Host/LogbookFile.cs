@@ -20,11 +20,12 @@ namespace DravoVanSoftware.SportTracks.Host
         private static readonly string[] ActivityFields = { "Name", "Location", "Notes", "StartTime", "HasStartTime", "UseEnteredData", "CalcSpeedFromDistanceTrack",
             "TotalTimeEntered", "TotalDistanceMetersEntered", "TotalAscendMetersEntered", "TotalDescendMetersEntered", "AverageHeartRatePerMinuteEntered",
             "MaximumHeartRatePerMinuteEntered", "AverageCadencePerMinuteEntered", "MaximumCadencePerMinuteEntered", "AveragePowerWattsEntered",
-            "MaximumPowerWattsEntered", "TotalCalories" };
+            "MaximumPowerWattsEntered", "TotalCalories", "ReferenceId" };
         private static readonly string[] LapFields = { "Rest", "Notes", "TotalDistanceMeters", "ElevationChangeMeters", "AverageHeartRatePerMinute",
             "AverageCadencePerMinute", "AveragePowerWatts", "TotalCalories" };
         private static readonly string[] PoolLengthFields = { "TotalDistanceMeters", "StrokeType", "StrokeCount" };
-        private static readonly string[] EquipmentFields = { "Name", "InUse", "DatePurchased", "ExpectedLifeMonths", "ExpectedLifeHours", "ExpectedLifeKilometers", "ExtraKilometersUsed" };
+        private static readonly string[] EquipmentFields = { "Name", "InUse", "DatePurchased", "ExpectedLifeMonths", "ExpectedLifeHours", "ExpectedLifeKilometers", "ExtraKilometersUsed",
+            "ReferenceId", "Type", "Brand", "Model", "Notes", "PurchaseLocation", "PurchasePrice", "WeightKilograms", "WeightUnits", "PhotoUrl" };
         private static readonly string[] TrackNames = { "ElevationMetersTrack", "HeartRatePerMinuteTrack", "CadencePerMinuteTrack", "PowerWattsTrack", "DistanceMetersTrack" };
 
         #region Reading
@@ -35,6 +36,8 @@ namespace DravoVanSoftware.SportTracks.Host
             Logbook logbook = new Logbook();
             logbook.FileName = fileName;
             XmlElement root = doc.DocumentElement;
+            if (root.HasAttribute("ReferenceId"))
+                logbook.ReferenceId = root.GetAttribute("ReferenceId");
             foreach (XmlElement element in Children(root, "category"))
             {
                 logbook.ActivityCategories.Add(ReadCategory(element));
@@ -52,7 +55,15 @@ namespace DravoVanSoftware.SportTracks.Host
                 {
                     item.ActivitiesUsedWith.Add(logbook.Activities[XmlConvert.ToInt32(used.GetAttribute("activity"))]);
                 }
+                ReadModified(element, item.Metadata);
                 logbook.Equipment.Add(item);
+            }
+            int index = 0;
+            foreach (XmlElement element in Children(root, "equipment"))
+            {
+                if (element.HasAttribute("partOf"))
+                    logbook.Equipment[index].PartOf = logbook.Equipment[XmlConvert.ToInt32(element.GetAttribute("partOf"))];
+                index++;
             }
             ReadExtensions(root, logbook);
             foreach (XmlElement element in Children(root, "extensionData"))
@@ -65,6 +76,8 @@ namespace DravoVanSoftware.SportTracks.Host
         private static ActivityCategory ReadCategory(XmlElement element)
         {
             ActivityCategory category = new ActivityCategory(element.GetAttribute("Name"));
+            if (element.HasAttribute("ReferenceId"))
+                category.ReferenceId = element.GetAttribute("ReferenceId");
             if (element.HasAttribute("StoppedMetersPerSecond"))
             {
                 category.StoppedMetersPerSecond = XmlConvert.ToSingle(element.GetAttribute("StoppedMetersPerSecond"));
@@ -72,7 +85,7 @@ namespace DravoVanSoftware.SportTracks.Host
             ReadExtensions(element, category);
             foreach (XmlElement sub in Children(element, "category"))
             {
-                category.SubCategories.Add(ReadCategory(sub));
+                category.AddSubCategory(ReadCategory(sub));
             }
             return category;
         }
@@ -83,6 +96,7 @@ namespace DravoVanSoftware.SportTracks.Host
             ReadFields(element, activity, ActivityFields);
             activity.Category = FindCategory(logbook.ActivityCategories, element.GetAttribute("Category"));
             ReadExtensions(element, activity);
+            ReadModified(element, activity.Metadata);
             foreach (XmlElement pause in Children(element, "pause"))
             {
                 activity.TimerPauses.Add(new ValueRange<DateTime>(ReadTime(pause.GetAttribute("start")), ReadTime(pause.GetAttribute("end"))));
@@ -179,6 +193,15 @@ namespace DravoVanSoftware.SportTracks.Host
             }
         }
 
+        /// <summary>
+        /// An item's last change; an item without one keeps the time it was read.
+        /// </summary>
+        private static void ReadModified(XmlElement element, IActivityMetadata metadata)
+        {
+            if (element.HasAttribute("Modified"))
+                metadata.Modified = ReadTime(element.GetAttribute("Modified"));
+        }
+
         private static DateTime ReadTime(string text)
         {
             return XmlConvert.ToDateTime(text, XmlDateTimeSerializationMode.Utc);
@@ -200,6 +223,7 @@ namespace DravoVanSoftware.SportTracks.Host
             XmlDocument doc = new XmlDocument();
             XmlElement root = doc.CreateElement("logbook");
             doc.AppendChild(root);
+            root.SetAttribute("ReferenceId", logbook.ReferenceId);
             foreach (IActivityCategory category in logbook.ActivityCategories)
             {
                 WriteCategory(root, category);
@@ -212,6 +236,9 @@ namespace DravoVanSoftware.SportTracks.Host
             {
                 XmlElement element = Add(root, "equipment");
                 WriteFields(element, item, EquipmentFields);
+                element.SetAttribute("Modified", WriteTime(item.Metadata.Modified));
+                if (item.PartOf != null)
+                    element.SetAttribute("partOf", XmlConvert.ToString(logbook.Equipment.IndexOf(item.PartOf)));
                 WriteExtensions(element, item);
                 foreach (IActivity activity in item.ActivitiesUsedWith)
                 {
@@ -232,6 +259,7 @@ namespace DravoVanSoftware.SportTracks.Host
         {
             XmlElement element = Add(parent, "category");
             element.SetAttribute("Name", category.Name);
+            element.SetAttribute("ReferenceId", category.ReferenceId);
             element.SetAttribute("StoppedMetersPerSecond", XmlConvert.ToString(category.StoppedMetersPerSecond));
             WriteExtensions(element, category);
             foreach (IActivityCategory sub in category.SubCategories)
@@ -244,6 +272,7 @@ namespace DravoVanSoftware.SportTracks.Host
         {
             XmlElement element = Add(parent, "activity");
             WriteFields(element, activity, ActivityFields);
+            element.SetAttribute("Modified", WriteTime(activity.Metadata.Modified));
             if (activity.Category != null)
             {
                 element.SetAttribute("Category", activity.Category.Name);

@@ -61,6 +61,7 @@ namespace DravoVanSoftware.SportTracks.Host
             SplitContainer split = new SplitContainer();
             split.Dock = DockStyle.Fill;
             Load += delegate { split.SplitterDistance = ClientSize.Width * 3 / 5; };
+            Shown += delegate { application.OnMainWindowShown(); };
             split.Panel1.Controls.Add(activityList);
             split.Panel2.Controls.Add(detail);
 

@@ -13,6 +13,11 @@ namespace DravoVanSoftware.Common.Data.Fitness
         string Notes { get; set; }
         IActivityCategory Category { get; set; }
         DateTime StartTime { get; set; }
+
+        /// <summary>
+        /// The offset from UTC of the place where the activity was done.
+        /// </summary>
+        TimeSpan TimeZoneUtcOffset { get; set; }
         bool HasStartTime { get; set; }
 
         /// <summary>
@@ -46,5 +51,10 @@ namespace DravoVanSoftware.Common.Data.Fitness
         /// Distances, in meters, at which custom laps start.
         /// </summary>
         IList<float> DistanceMarkersMeters { get; }
+
+        /// <summary>
+        /// Where the activity came from.
+        /// </summary>
+        IActivityMetadata Metadata { get; }
     }
 }

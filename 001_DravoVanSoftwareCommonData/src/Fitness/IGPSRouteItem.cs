@@ -8,5 +8,15 @@ namespace DravoVanSoftware.Common.Data.Fitness
     public interface IGPSRouteItem
     {
         IGPSRoute GPSRoute { get; set; }
+
+        /// <summary>
+        /// Stable id of the item, kept in the logbook file.
+        /// </summary>
+        string ReferenceId { get; }
+
+        /// <summary>
+        /// When the item was changed, and where it came from.
+        /// </summary>
+        IActivityMetadata Metadata { get; }
     }
 }

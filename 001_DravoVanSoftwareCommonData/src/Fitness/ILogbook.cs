@@ -9,10 +9,20 @@ namespace DravoVanSoftware.Common.Data.Fitness
     /// </summary>
     public interface ILogbook : IExtensionData
     {
-        ObservableCollection<IActivity> Activities { get; }
+        ActivityCollection Activities { get; }
         IList<IActivityCategory> ActivityCategories { get; }
-        ObservableCollection<IEquipmentItem> Equipment { get; }
+        EquipmentCollection Equipment { get; }
         ICustomDataFieldDefinitionList CustomDataFieldDefinitions { get; }
+
+        /// <summary>
+        /// The athlete whose logbook it is.
+        /// </summary>
+        IAthlete Athlete { get; }
+
+        /// <summary>
+        /// Stable id of the logbook, kept in its file.
+        /// </summary>
+        string ReferenceId { get; }
 
         /// <summary>
         /// The data the plug-in stored, or null.

@@ -29,6 +29,16 @@ namespace DravoVanSoftware.Common.Visuals.Fitness
         Form MainWindow { get; }
 
         /// <summary>
+        /// Raised once, after the main window is first shown.
+        /// </summary>
+        event System.EventHandler MainWindowShown;
+
+        /// <summary>
+        /// Where the host keeps its files.
+        /// </summary>
+        IConfiguration Configuration { get; }
+
+        /// <summary>
         /// Whether the host runs under a valid licence.
         /// </summary>
         bool IsLicensed { get; }

@@ -8,8 +8,13 @@ namespace DravoVanSoftware.Common.Visuals.Fitness
     public interface IDisplayOptions
     {
         /// <summary>
-        /// The category the activity list is filtered by; null for all.
+        /// The category the activity list is filtered by; the root category when it shows all.
         /// </summary>
         IActivityCategory SelectedCategoryFilter { get; }
+
+        /// <summary>
+        /// The zone category that climbs are counted by; null for the entered totals.
+        /// </summary>
+        IZoneCategory SelectedClimbZone { get; }
     }
 }
