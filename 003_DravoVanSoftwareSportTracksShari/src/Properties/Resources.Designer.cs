@@ -131,7 +131,7 @@ namespace DravoVanSoftware.SportTracks.Sharing.FacebookPlugin.Properties {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to I went for a workout using {1}. New stats are {2} traveled over {3} while burning {4}..
+        ///   Looks up a localized string similar to I went for a workout using {1}. New stats are {2} miles traveled over {3} while burning {4} calories..
         /// </summary>
         internal static string PostStatusUpdateDialog_DefaultMessageTemplateMultiple {
             get {
@@ -140,7 +140,7 @@ namespace DravoVanSoftware.SportTracks.Sharing.FacebookPlugin.Properties {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Went for a workout with {1} during {0}. New stats are {2} traveled over {3} while burning {4}..
+        ///   Looks up a localized string similar to Went for a workout with {1} during {0}. New stats are {2} miles traveled over {3} while burning {4} calories..
         /// </summary>
         internal static string PostStatusUpdateDialog_DefaultMessageTemplateSingle {
             get {

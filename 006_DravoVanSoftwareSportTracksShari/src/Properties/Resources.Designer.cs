@@ -133,7 +133,7 @@ namespace DravoVanSoftware.SportTracks.Sharing.TwitterPlugin.Properties {
         }
 
         /// <summary>
-        ///   Looks up a localized string similar to Connection to Twitter Failed: {0}.
+        ///   Looks up a localized string similar to Connection to Twitter Failed.
         /// </summary>
         internal static string ShareActivityToTwitterAction_ConnectError {
             get {
@@ -142,7 +142,7 @@ namespace DravoVanSoftware.SportTracks.Sharing.TwitterPlugin.Properties {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Sending Tweet to Twitter Failed: {0}.
+        ///   Looks up a localized string similar to Sending Tweet to Twitter Failed.
         /// </summary>
         internal static string ShareActivityToTwitterAction_SendError {
             get {
