@@ -165,7 +165,7 @@ namespace DravoVanSoftware.SportTracks.Sharing.FacebookPlugin.Tests
             Assert.Single(feed);
             string message = (string)((Hashtable)feed[0])["message"];
             Assert.StartsWith("Went for a workout with Run during ", message);
-            Assert.EndsWith(" while burning 250 " + Energy.Label(Energy.Units.Kilocalorie) + ".", message);
+            Assert.EndsWith(" while burning 250 " + Energy.Label(Energy.Units.Kilocalorie) + " calories.", message);
             Assert.Equal(new[] { "PostStatusUpdateDialog: " + message, "MessageDialog: " + ResourceLookup.ShareActivityToFacebookAction_Success }, shown);
         }
 
