@@ -231,7 +231,7 @@ namespace DravoVanSoftware.SportTracks.Host
                     case "distance":
                         return Length.ToString(Length.Convert(info.DistanceMeters, Length.Units.Meter, units), units);
                     case "speed":
-                        Speed.Units speedUnits = activity.Category != null && activity.Category.Name == ActivityCategories.Label(ActivityCategories.StandardCategory.Run) ? Speed.Units.Pace : Speed.Units.Speed;
+                        Speed.Units speedUnits = activity.Category != null ? activity.Category.SpeedUnits : Speed.Units.Speed;
                         return Speed.ToString(info.DistanceMeters, info.TimeMoving, speedUnits, new Length(1, units), "") + " " + Speed.Label(speedUnits, new Length(1, units));
                     case "heartRate":
                         return float.IsNaN(info.AverageHeartRate) ? "" : info.AverageHeartRate.ToString("0");
