@@ -3,7 +3,9 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Net;
+using System.Net.Sockets;
 using System.Text;
+using System.Threading;
 
 namespace DravoVanSoftware.Stubs.Servers
 {
@@ -35,26 +37,74 @@ namespace DravoVanSoftware.Stubs.Servers
                 if (typeof(IHandler).IsAssignableFrom(type) && !type.IsInterface && !type.IsAbstract)
                     handlers.Add((IHandler)Activator.CreateInstance(type));
             }
+            HttpListener listener = Serve(port, handlers);
+            Console.WriteLine("Serving on " + BaseAddress(listener));
+            Thread.Sleep(Timeout.Infinite);
+        }
+
+        /// <summary>
+        /// Serves the handlers on http://127.0.0.1:port/ from a background thread, one request at a
+        /// time, until the listener is closed. Port 0 takes a free port.
+        /// </summary>
+        public static HttpListener Serve(int port, IList<IHandler> handlers)
+        {
+            if (port == 0)
+            {
+                TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+                probe.Start();
+                port = ((IPEndPoint)probe.LocalEndpoint).Port;
+                probe.Stop();
+            }
             HttpListener listener = new HttpListener();
             listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
             listener.Start();
-            Console.WriteLine("Serving on http://127.0.0.1:" + port + "/");
-            while (true)
+            Thread thread = new Thread(delegate()
             {
-                HttpListenerContext context = listener.GetContext();
-                try
+                while (true)
                 {
-                    IHandler handler = handlers.Find(delegate(IHandler h) { return context.Request.Url.AbsolutePath.StartsWith(h.Prefix); });
-                    if (handler == null)
-                        Reply(context, 404, "text/plain", "No service at " + context.Request.Url.AbsolutePath);
-                    else
-                        handler.Handle(context);
+                    HttpListenerContext context;
+                    try { context = listener.GetContext(); }
+                    catch (Exception) { return; }
+                    Dispatch(context, handlers);
                 }
-                catch (Exception e)
+            });
+            thread.IsBackground = true;
+            thread.Start();
+            return listener;
+        }
+
+        /// <summary>
+        /// The address a listener of Serve answers on, ending in "/".
+        /// </summary>
+        public static string BaseAddress(HttpListener listener)
+        {
+            foreach (string prefix in listener.Prefixes)
+                return prefix;
+            return null;
+        }
+
+        private static void Dispatch(HttpListenerContext context, IList<IHandler> handlers)
+        {
+            try
+            {
+                IHandler handler = null;
+                foreach (IHandler h in handlers)
                 {
-                    Console.Error.WriteLine(e);
-                    try { Reply(context, 500, "text/plain", e.Message); } catch (Exception) { }
+                    if (context.Request.Url.AbsolutePath.StartsWith(h.Prefix))
+                    {
+                        handler = h;
+                        break;
+                    }
                 }
+                if (handler == null)
+                    Reply(context, 404, "text/plain", "No service at " + context.Request.Url.AbsolutePath);
+                else
+                    handler.Handle(context);
+            }
+            catch (Exception e)
+            {
+                Console.Error.WriteLine(e);
+                try { Reply(context, 500, "text/plain", e.Message); } catch (Exception) { }
             }
         }
 

@@ -3,13 +3,13 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net;
-using System.Net.Sockets;
 using System.Threading;
 using System.Windows.Forms;
 using DravoVanSoftware.Common.Data.Fitness;
 using DravoVanSoftware.SportTracks.Host;
 using DravoVanSoftware.SportTracks.OnlineSyncPlugin.Service;
 using DravoVanSoftware.Stubs.Servers;
+using Servers = DravoVanSoftware.Stubs.Servers.Program;
 using Xunit;
 
 // The Synchronizer is one per process, so the tests take turns.
@@ -28,33 +28,13 @@ namespace DravoVanSoftware.SportTracks.OnlineSyncPlugin.Tests
         public const string Password = "pw";
         public static readonly SyncHandler Handler = new SyncHandler();
         public static readonly HostApplication Application = new HostApplication();
-        private static readonly HttpListener listener = new HttpListener();
 
         static SyncService()
         {
             Handler.AddAccount(Email, Password, "Robin Runner");
-            TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
-            listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
-            listener.Start();
-            Thread thread = new Thread(Serve);
-            thread.IsBackground = true;
-            thread.Start();
-            RemoteService.baseUrl = "http://127.0.0.1:" + port + "/sync/";
+            RemoteService.baseUrl = Servers.BaseAddress(Servers.Serve(0, new IHandler[] { Handler })) + "sync/";
             ActivityInfoCache.Instance.Options = new ActivityInfoOptions();
             new PluginHost().LoadAssembly(typeof(Plugin).Assembly, Application);
-        }
-
-        private static void Serve()
-        {
-            while (true)
-            {
-                HttpListenerContext context = listener.GetContext();
-                try { Handler.Handle(context); }
-                catch (Exception e) { DravoVanSoftware.Stubs.Servers.Program.Reply(context, 500, "text/plain", e.Message); }
-            }
         }
 
         private Form window = new Form();

@@ -5,7 +5,6 @@ using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Net;
-using System.Net.Sockets;
 using System.Threading;
 using System.Windows.Forms;
 using DravoVanSoftware.Common.Data.Fitness;
@@ -15,6 +14,7 @@ using DravoVanSoftware.Common.Visuals.Fitness;
 using DravoVanSoftware.SportTracks.Host;
 using DravoVanSoftware.SportTracks.Sharing.FacebookPlugin;
 using DravoVanSoftware.Stubs.Servers;
+using Servers = DravoVanSoftware.Stubs.Servers.Program;
 using Procurios.Public;
 using Xunit;
 
@@ -33,26 +33,8 @@ namespace DravoVanSoftware.SportTracks.Sharing.FacebookPlugin.Tests
         /// </summary>
         private static string StartGraph()
         {
-            TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
-            HttpListener listener = new HttpListener();
-            listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
-            listener.Start();
-            FacebookGraphHandler handler = new FacebookGraphHandler();
-            Thread thread = new Thread(delegate()
-            {
-                while (true)
-                {
-                    HttpListenerContext context = listener.GetContext();
-                    try { handler.Handle(context); }
-                    catch (Exception e) { DravoVanSoftware.Stubs.Servers.Program.Reply(context, 500, "text/plain", e.Message); }
-                }
-            });
-            thread.IsBackground = true;
-            thread.Start();
-            FacebookService.GraphUrl = "http://127.0.0.1:" + port + "/facebook/";
+            HttpListener listener = Servers.Serve(0, new IHandler[] { new FacebookGraphHandler() });
+            FacebookService.GraphUrl = Servers.BaseAddress(listener) + "facebook/";
             return FacebookService.GraphUrl;
         }
 

@@ -5,7 +5,6 @@ using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Net;
-using System.Net.Sockets;
 using System.Reflection;
 using System.Text;
 using System.Threading;
@@ -18,6 +17,7 @@ using DravoVanSoftware.Common.Visuals.Fitness;
 using DravoVanSoftware.SportTracks.Host;
 using DravoVanSoftware.SportTracks.Sharing.TwitterPlugin;
 using DravoVanSoftware.Stubs.Servers;
+using Servers = DravoVanSoftware.Stubs.Servers.Program;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -36,18 +36,8 @@ namespace DravoVanSoftware.SportTracks.Sharing.TwitterPlugin.Tests
 
         static Relay()
         {
-            TcpListener free = new TcpListener(IPAddress.Loopback, 0);
-            free.Start();
-            int port = ((IPEndPoint)free.LocalEndpoint).Port;
-            free.Stop();
-            HttpListener listener = new HttpListener();
-            listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
-            listener.Start();
             TwitterRelayHandler handler = new TwitterRelayHandler();
-            Thread server = new Thread(() => { while (true) handler.Handle(listener.GetContext()); });
-            server.IsBackground = true;
-            server.Start();
-            Base = "http://127.0.0.1:" + port + handler.Prefix;
+            Base = Servers.BaseAddress(Servers.Serve(0, new IHandler[] { handler })) + handler.Prefix.TrimStart('/');
             TwitterService.RelayUrl = Base;
             ActivityInfoCache.Instance.Options = new ActivityInfoOptions();
             Application.HostLogbook = LogbookFile.Read(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "sample-logbook.xml"));

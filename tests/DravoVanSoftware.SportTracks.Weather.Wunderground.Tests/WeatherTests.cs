@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Net;
-using System.Net.Sockets;
 using System.Threading;
 using System.Windows.Forms;
 using System.Xml;
@@ -15,6 +14,7 @@ using DravoVanSoftware.SportTracks.Weather.Wunderground;
 using DravoVanSoftware.SportTracks.Weather.Wunderground.Database;
 using DravoVanSoftware.SportTracks.Weather.Wunderground.UI;
 using DravoVanSoftware.Stubs.Servers;
+using Servers = DravoVanSoftware.Stubs.Servers.Program;
 using Xunit;
 
 namespace DravoVanSoftware.SportTracks.Weather.Wunderground.Tests
@@ -29,7 +29,7 @@ namespace DravoVanSoftware.SportTracks.Weather.Wunderground.Tests
         public readonly WeatherHandler Handler;
         public readonly IPlugin Plugin;
         public readonly IWeatherProvider Provider;
-        private HttpListener listener = new HttpListener();
+        private HttpListener listener;
 
         public WeatherSite()
         {
@@ -44,16 +44,8 @@ namespace DravoVanSoftware.SportTracks.Weather.Wunderground.Tests
                 + "</places>");
             Handler = new WeatherHandler(data);
 
-            TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
-            listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
-            listener.Start();
-            Thread thread = new Thread(Serve);
-            thread.IsBackground = true;
-            thread.Start();
-            ServiceSettings.ServiceUrl = "http://127.0.0.1:" + port + "/weather";
+            listener = Servers.Serve(0, new IHandler[] { Handler });
+            ServiceSettings.ServiceUrl = Servers.BaseAddress(listener) + "weather";
 
             PluginHost host = new PluginHost();
             host.LoadAssembly(typeof(WundergroundWeatherProvider).Assembly, new HostApplication());
@@ -70,18 +62,6 @@ namespace DravoVanSoftware.SportTracks.Weather.Wunderground.Tests
                 xml += "<day offset=\"" + (firstOffset + i) + "\" high=\"" + day[0] + "\" low=\"" + day[1] + "\" conditions=\"" + day[2] + "\"/>";
             }
             return xml + "</place>";
-        }
-
-        private void Serve()
-        {
-            while (true)
-            {
-                HttpListenerContext context;
-                try { context = listener.GetContext(); }
-                catch (Exception) { return; }
-                try { Handler.Handle(context); }
-                catch (Exception e) { DravoVanSoftware.Stubs.Servers.Program.Reply(context, 500, "text/plain", e.Message); }
-            }
         }
 
         public void Dispose()
