@@ -121,9 +121,13 @@ namespace DravoVanSoftware.SportTracks.OnlineSyncPlugin.Tests
             Assert.Contains(other.Activities, delegate(IActivity a) { return RemoteId(a) == id; });
 
             SignIn(pushed);
+            WaitIdle();
+            long gearId = new EquipmentSyncInfo(pushed.Equipment[0]).RemoteId;
             pushed.Activities.Remove(second);
+            pushed.Equipment.RemoveAt(0);
             Push(pushed);
             Assert.DoesNotContain(Account.Activities, delegate(SyncHandler.Item i) { return i.Id == id; });
+            Assert.DoesNotContain(Account.Gear, delegate(SyncHandler.Item i) { return i.Id == gearId; });
             Assert.Empty(Synchronizer.Instance.GetDeletedActivitiesList());
 
             SignIn(other);

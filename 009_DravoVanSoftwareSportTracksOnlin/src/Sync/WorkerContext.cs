@@ -62,6 +62,9 @@ namespace DravoVanSoftware.SportTracks.OnlineSyncPlugin.Sync
 				return false;
 			}
 
+			// Login builds its SyncInfo from the logbook's saved data; saving first keeps the
+			// deletions recorded since the last save.
+			synchronizer.LastSyncDate = synchronizer.LastSyncDate;
 			synchronizer.Login(loginInfo);
 			if (loginInfo.ReadOnly)
 			{
