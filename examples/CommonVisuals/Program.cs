@@ -141,12 +141,13 @@ namespace DravoVanSoftware.Examples.CommonVisuals
                     DravoVanSoftware.Common.Visuals.Calendar calendar = new DravoVanSoftware.Common.Visuals.Calendar();
                     calendar.SetSelected(new DateTime(2024, 5, 3));
                     calendar.AddMarkedDate(new DateTime(2024, 5, 1));
+                    calendar.DayClick += delegate(object sender, DravoVanSoftware.Common.Visuals.Calendar.DayClickEventArgs e) { calendar.SetSelected(e.DateClicked); };
                     ShowIn(name, calendar, new Size(420, 200)); break;
                 case "CalendarPopup": Popup(new CalendarPopup(), anchor); break;
                 case "LineChart": ShowIn(name, MakeChart(), new Size(500, 300)); break;
                 case "DirectoryTree": ShowIn(name, new DirectoryTree { SelectedPath = Path.GetTempPath() }, new Size(300, 300)); break;
                 case "DirectoryTreePopup": Popup(new DirectoryTreePopup(), anchor); break;
-                case "ColorSelector": ShowIn(name, new ColorSelector { Selected = Color.SteelBlue, Dock = DockStyle.Top }, new Size(200, 40)); break;
+                case "ColorSelector": ShowIn(name, new ColorSelector { Selected = Color.SteelBlue, ButtonImage = CommonResources.Images.Edit16, Dock = DockStyle.Top }, new Size(200, 40)); break;
                 case "ColorSelectorPopup": Popup(new ColorSelectorPopup { Selected = Color.Red }, anchor); break;
                 case "Themed": ShowIn("TextBox, Button, Panel, ProgressBar, Animation, ActionBanner", MakeThemed(), new Size(320, 260)); break;
                 case "MessageDialog": MessageDialog.Show("The workout was saved.", "MessageDialog", MessageBoxButtons.OKCancel, MessageBoxIcon.Information); break;
