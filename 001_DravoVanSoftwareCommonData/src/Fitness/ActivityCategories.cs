@@ -92,9 +92,9 @@ namespace DravoVanSoftware.Common.Data.Fitness
                     }
                     if (category.SubCategories.Count > 0)
                     {
-                        // The recursion runs for every prefix at every level, so a nested match
-                        // can also be added several times.
-                        ActivityCategories.AddCategories(category.SubCategories, categoryNamePrefills, found);
+                        // The recursion searches the subtree for the current prefix only, so a
+                        // nested match is added once per matching prefix.
+                        ActivityCategories.AddCategories(category.SubCategories, new string[] { current }, found);
                     }
                 }
             }
