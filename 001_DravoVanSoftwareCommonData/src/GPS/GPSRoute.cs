@@ -37,8 +37,8 @@ namespace DravoVanSoftware.Common.Data.GPS
 
         /// <summary>
         /// Returns false for a negative index or for a time that would come before the last point
-        /// when appending, or after the point at index when inserting. An earlier time at index 0
-        /// goes through Add, which rebases the start.
+        /// when appending, or after the point at index or before the one ahead of it when inserting.
+        /// An earlier time at index 0 goes through Add, which rebases the start.
         /// </summary>
         public bool InsertAtPosition(int index, DateTime time, IGPSPoint point)
         {
@@ -66,6 +66,8 @@ namespace DravoVanSoftware.Common.Data.GPS
             {
                 long elapsed = (long)(time - this.StartTime).TotalSeconds;
                 if (elapsed > (long)(ulong)data[index].ElapsedSeconds)
+                    return false;
+                if (index > 0 && elapsed < (long)(ulong)data[index - 1].ElapsedSeconds)
                     return false;
 
                 if (index == 0 && elapsed < (uint)data[index].ElapsedSeconds)
