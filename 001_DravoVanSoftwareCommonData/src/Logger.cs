@@ -21,7 +21,7 @@ namespace DravoVanSoftware.Common.Data
 	    }
 	
 	    /// <summary>
-	    /// With no path set, the getter returns the temp directory itself, and that value is passed
+	    /// With no path set, the getter creates a temp file once and returns its path, which is passed
 	    /// straight to File.AppendAllText.
 	    /// </summary>
 	    public static string LogFilePath
@@ -29,7 +29,7 @@ namespace DravoVanSoftware.Common.Data
 		    get 
 		    { 
 			    if (logPath == null) 
-				    return System.IO.Path.GetTempPath(); 
+				    logPath = System.IO.Path.GetTempFileName(); 
 			    return logPath; 
 		    }
 		    set 
