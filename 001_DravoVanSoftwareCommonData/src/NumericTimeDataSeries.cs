@@ -274,7 +274,7 @@ namespace DravoVanSoftware.Common.Data
         System.Collections.IEnumerator
             System.Collections.IEnumerable.GetEnumerator()
         {   lock (this) 
-                return byteData!=null ? byteData.GetEnumerator() : (System.Collections.IEnumerator) floatData.GetEnumerator();
+                return GetEnumerator();
         }
         #endregion
         
