@@ -260,6 +260,9 @@ namespace DravoVanSoftware.Common.Data
         {
             if (interpolator == null) return null;
 
+            // startTime is stored in UTC, so the query time must be UTC as in Add.
+            time = time.ToUniversalTime();
+
             // The cast truncates toward zero, so fractions of a second are dropped. Times outside
             // the first-to-last span give null.
             int sec = (int)(time - startTime).TotalSeconds;

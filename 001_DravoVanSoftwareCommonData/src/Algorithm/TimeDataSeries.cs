@@ -26,6 +26,8 @@ namespace DravoVanSoftware.Common.Data.Algorithm
                 return -1;
             }
 
+            // The series start is stored in UTC, so the time is compared in UTC as in Add.
+            date = date.ToUniversalTime();
             if (date < data.StartTime)
             {
                 return -1;

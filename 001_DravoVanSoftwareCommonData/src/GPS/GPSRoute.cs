@@ -44,6 +44,8 @@ namespace DravoVanSoftware.Common.Data.GPS
         {
             if (index < 0)
                 return false;
+            // The route start is stored in UTC, as in Add.
+            time = time.ToUniversalTime();
 
             if (index >= Count) // need to add onto end
             {
