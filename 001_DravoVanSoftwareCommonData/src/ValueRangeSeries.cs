@@ -72,6 +72,8 @@ namespace DravoVanSoftware.Common.Data
         return; // Nothing to do
       }
 
+      bool merged = false;
+
       // Check incoming over existing ranges
       for (int i = Count - 1; i >= 0; i--)
       {
@@ -85,7 +87,9 @@ namespace DravoVanSoftware.Common.Data
 
           if (m_collectionChanged != null)
           {
-            m_collectionChanged(this, new NotifyCollectionChangedEventArgs<IValueRange<T>>(
+            m_collectionChanged(this, merged
+              ? new NotifyCollectionChangedEventArgs<IValueRange<T>>(NotifyCollectionChangedAction.Reset, null, null)
+              : new NotifyCollectionChangedEventArgs<IValueRange<T>>(
               NotifyCollectionChangedAction.Add, new IValueRange<T>[] { item }, null));
           }
 
@@ -97,6 +101,7 @@ namespace DravoVanSoftware.Common.Data
           // r is removed before widening. The widened item may then reach further ranges at lower
           // indices, which the loop goes on to check.
           ranges.RemoveAt(i);
+          merged = true;
 
           // Consolidate ranges
           if (item.Upper.CompareTo(r.Upper) < 0)
