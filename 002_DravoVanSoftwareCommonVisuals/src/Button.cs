@@ -590,7 +590,7 @@ namespace DravoVanSoftware.Common.Visuals {
 					Rectangle r = new Rectangle(
 						TextLeftMargin,
 						(int)((Height - sizeText.Height) / 2),
-						Width - TextLeftMargin - TextRightMargin, (int)sizeText.Width + 1);
+						Width - TextLeftMargin - TextRightMargin, (int)sizeText.Height + 1);
 					if (leftimg != null)
 					{
 						r.Offset(imageMargin + leftimg.Width, 0);
