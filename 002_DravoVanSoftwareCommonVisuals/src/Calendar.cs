@@ -1350,6 +1350,7 @@ namespace DravoVanSoftware.Common.Visuals
             public void OnKeyDown(KeyEventArgs e) {
                 switch (e.KeyCode) {
                     case Keys.Up:
+                        InitSelection();
                         calendar.StartSelection = calendar.StartSelection.AddDays(-7);
                         calendar.EndSelection = calendar.EndSelection.AddDays(-7);
                         e.Handled = true;
@@ -1361,6 +1362,7 @@ namespace DravoVanSoftware.Common.Visuals
                         e.Handled = true;
                         break;
                     case Keys.Left:
+                        InitSelection();
                         calendar.StartSelection = calendar.StartSelection.AddDays(-1);
                         calendar.EndSelection = calendar.EndSelection.AddDays(-1);
                         e.Handled = true;
@@ -1371,6 +1373,7 @@ namespace DravoVanSoftware.Common.Visuals
                         e.Handled = true;
                         break;
                     case Keys.PageUp:
+                        InitSelection();
                         calendar.StartSelection = calendar.StartSelection.AddMonths(-1);
                         calendar.EndSelection = calendar.EndSelection.AddMonths(-1);
                         calendar.Invalidate();
@@ -1815,6 +1818,13 @@ namespace DravoVanSoftware.Common.Visuals
                         }
                     }
                 }
+            }
+
+            private void InitSelection() {
+                if (calendar.StartSelection == DateTime.MinValue)
+                    calendar.StartSelection = new DateTime(calendar.FirstMonth.Year, calendar.FirstMonth.Month, 1);
+                if (calendar.EndSelection == DateTime.MinValue)
+                    calendar.EndSelection = calendar.StartSelection;
             }
 
             private bool IsRightToLeft {
