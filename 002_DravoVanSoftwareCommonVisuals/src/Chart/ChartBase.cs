@@ -606,44 +606,51 @@ namespace DravoVanSoftware.Common.Visuals.Chart
 
             drawSize = imageSize;
             bRedraw = false;
-            ScaleAxisZooms();
-            LayoutChildren();
-
-            Brush brush = new SolidBrush(BackColor);
-            graphics.FillRectangle(brush, DrawRectangle);
-            brush.Dispose();
-
-            PaintData(graphics, true);
-            PaintAxes(graphics, true);
-            PaintSelected(graphics, true);
-
-            Rectangle rect = DrawRectangle;
-            graphics.SetClip(rect);
-            using (Font fontCopy = new Font("Arial", 8))
+            try
             {
-                // The height of one line in the stamp font places the stamp 2 px above the bottom
-                // edge.
-                Size txtSize = graphics.MeasureString("X", fontCopy).ToSize();
-                graphics.DrawString("Created by SportTracks", fontCopy, Brushes.Blue, 2, drawSize.Height - 2 - txtSize.Height);
+                ScaleAxisZooms();
+                LayoutChildren();
+
+                Brush brush = new SolidBrush(BackColor);
+                graphics.FillRectangle(brush, DrawRectangle);
+                brush.Dispose();
+
+                PaintData(graphics, true);
+                PaintAxes(graphics, true);
+                PaintSelected(graphics, true);
+
+                Rectangle rect = DrawRectangle;
+                graphics.SetClip(rect);
+                using (Font fontCopy = new Font("Arial", 8))
+                {
+                    // The height of one line in the stamp font places the stamp 2 px above the bottom
+                    // edge.
+                    Size txtSize = graphics.MeasureString("X", fontCopy).ToSize();
+                    graphics.DrawString("Created by SportTracks", fontCopy, Brushes.Blue, 2, drawSize.Height - 2 - txtSize.Height);
+                }
+
+                // DrawRectangle covers Width+1 by Height+1 pixels, so the frame is shrunk by one to
+                // stay inside the bitmap.
+                rect.Width -= 1;
+                rect.Height -= 1;
+                graphics.DrawRectangle(Pens.DimGray, rect);
+
+                // Free graphics before saving image (for GDI+ errors)
+                graphics.Dispose();
+                graphics = null;
+
+                bitmap.Save(filename, imageFormat);
             }
+            finally
+            {
+                if (graphics != null) graphics.Dispose();
+                bitmap.Dispose();
 
-            // DrawRectangle covers Width+1 by Height+1 pixels, so the frame is shrunk by one to
-            // stay inside the bitmap.
-            rect.Width -= 1;
-            rect.Height -= 1;
-            graphics.DrawRectangle(Pens.DimGray, rect);
-
-            // Free graphics before saving image (for GDI+ errors)
-            graphics.Dispose();
-            graphics = null;
-
-            bitmap.Save(filename, imageFormat);
-            bitmap.Dispose();
-
-            drawSize = new Size(0, 0);
-            ScaleAxisZooms();
-            LayoutChildren();
-            bRedraw = true;
+                drawSize = new Size(0, 0);
+                ScaleAxisZooms();
+                LayoutChildren();
+                bRedraw = true;
+            }
         }
 		#endregion
 
@@ -1391,7 +1398,7 @@ namespace DravoVanSoftware.Common.Visuals.Chart
                     float extra = (maxValue - minValue) * 0.05f;
                     if (extra <= 0.01)
                     {
-                        extra = maxValue * 0.05f;
+                        extra = Math.Abs(maxValue) * 0.05f;
                     }
                     if (extra == 0) {
                         extra = 1.0f;
