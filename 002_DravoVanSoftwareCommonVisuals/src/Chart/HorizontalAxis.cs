@@ -355,7 +355,10 @@ namespace DravoVanSoftware.Common.Visuals.Chart
          int xChange = ptLast.X - ptMouse.X;
          // Change by .5% per pixel. We want to go both ways.
          double zoom = -xChange * 0.005;
-         pixelsPerValue *= (1 + zoom);
+         if (zoom >= 0)
+            pixelsPerValue *= (1 + zoom);
+         else
+            pixelsPerValue /= (1 - zoom);
          pixelsPerValue = Math.Max(pixelsPerValue, MinPixelsPerValue);
 
          // Start the new view, but don't

@@ -336,7 +336,10 @@ namespace DravoVanSoftware.Common.Visuals.Chart
          int xChange = ptLast.Y - ptMouse.Y;
          // Change by .5% per pixel
          double zoom = xChange * 0.005;
-         pixelsPerValue *= (1 + zoom);
+         if (zoom >= 0)
+            pixelsPerValue *= (1 + zoom);
+         else
+            pixelsPerValue /= (1 - zoom);
          pixelsPerValue = Math.Max(pixelsPerValue, MinPixelsPerValue);
 
          // Start the new view, but don't

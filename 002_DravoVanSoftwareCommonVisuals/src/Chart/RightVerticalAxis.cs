@@ -278,7 +278,10 @@ namespace DravoVanSoftware.Common.Visuals.Chart
          // Each pixel of drag changes the scale by 0.5%. For example, dragging 20 px up multiplies
          // it by 1.1.
          double changeFactor = change*.005;
-         pixelsPerValue *= 1 + changeFactor;
+         if (changeFactor >= 0)
+            pixelsPerValue *= 1 + changeFactor;
+         else
+            pixelsPerValue /= 1 - changeFactor;
          pixelsPerValue = Math.Max(pixelsPerValue, MinPixelsPerValue);
 
          // fix up origin if we're zoomed too far out
