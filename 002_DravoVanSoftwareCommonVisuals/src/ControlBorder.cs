@@ -186,11 +186,16 @@ namespace DravoVanSoftware.Common.Visuals
             
             //Find the points to draw in order to draw the border for this style
             Point[] pts = GetBorderPoints(rectControl, style);
+            if (pts.Length == 0)
+            {
+                control.Region = null;
+                return;
+            }
 
             //Create a path to draw the region with
             using (System.Drawing.Drawing2D.GraphicsPath path = new System.Drawing.Drawing2D.GraphicsPath())
             {
-                // Under None, pts is empty, and AddPolygon is given no points.
+                // Under None, pts is empty and the method has already returned above.
                 path.AddPolygon(pts);
                 //Set the control's area to just that path
                 control.Region = new System.Drawing.Region(path);
