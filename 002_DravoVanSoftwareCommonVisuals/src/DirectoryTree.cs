@@ -234,7 +234,9 @@ namespace DravoVanSoftware.Common.Visuals
                     // lead the paths of what they contain.
                     if (folder.FolderType == TreeFolder.FolderTypes.Desktop
                        || folder.FolderType == TreeFolder.FolderTypes.MyComputer
-                       || (folder.FolderPath.Length < path.Length && folder.FolderPath == path.Substring(0, folder.FolderPath.Length)))
+                       || (folder.FolderPath.Length < path.Length && folder.FolderPath == path.Substring(0, folder.FolderPath.Length)
+                           && (folder.FolderPath.EndsWith(System.IO.Path.DirectorySeparatorChar.ToString())
+                               || path[folder.FolderPath.Length] == System.IO.Path.DirectorySeparatorChar)))
                     {
                         try
                         {
