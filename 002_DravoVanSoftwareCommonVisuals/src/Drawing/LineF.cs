@@ -125,7 +125,7 @@ namespace DravoVanSoftware.Common.Visuals.Drawing
       public bool Intersects(RectangleF rect)
       {
          // The rectangle's four edges are tested one by one. A segment lying wholly inside the
-         // rectangle touches no edge and returns false.
+         // rectangle touches no edge, so its end points are checked for containment as well.
          if (Intersection(new LineF(new PointF(rect.Left, rect.Top), new PointF(rect.Right, rect.Top))) != PointF.Empty)
          {
             return true;
@@ -139,6 +139,10 @@ namespace DravoVanSoftware.Common.Visuals.Drawing
             return true;
          }
          if (Intersection(new LineF(new PointF(rect.Right, rect.Top), new PointF(rect.Right, rect.Bottom))) != PointF.Empty)
+         {
+            return true;
+         }
+         if (rect.Contains(p1) || rect.Contains(p2))
          {
             return true;
          }
@@ -178,13 +182,13 @@ namespace DravoVanSoftware.Common.Visuals.Drawing
             try
             {
                // The float division gives a finite slope here because X differs. Atan covers
-               // -90..90, and leftward lines get +180 added. So (0,0)-(-1,1) gives -45 + 180 =
-               // 135, which can exceed the documented 180 limit for some directions.
+               // -90..90, and leftward lines are shifted by 180 to stay within -180..180. So
+               // (0,0)-(-1,1) gives -45 + 180 = 135, and (0,0)-(-1,-1) gives 45 - 180 = -135.
                double Slope = (p2.Y - p1.Y) / (p2.X - p1.X);
                double Angle = Math.Atan(Slope) / (2 * Math.PI) * 360;
                if (p1.X > p2.X)
                {
-                  Angle += 180;
+                  Angle += (Angle > 0) ? -180 : 180;
                }
 
                result = (float)Angle;
