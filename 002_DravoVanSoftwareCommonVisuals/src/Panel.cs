@@ -399,7 +399,7 @@ namespace DravoVanSoftware.Common.Visuals
           // Starts one pixel above y for the same reason: the first filled row falls inside the
           // brush range, not on its edge.
           using (Brush gradientBrush = new LinearGradientBrush(
-            new Rectangle(0, y - 1, this.ClientSize.Width, this.ClientSize.Height - y),
+            new Rectangle(0, y - 1, this.ClientSize.Width, this.ClientSize.Height - y + 1),
             Color.Transparent, bottomGradientColor, LinearGradientMode.Vertical))
             graphics.FillRectangle(gradientBrush,
               0, y, this.ClientSize.Width, this.ClientSize.Height - y);
@@ -418,7 +418,7 @@ namespace DravoVanSoftware.Common.Visuals
           int x = (int) (this.ClientSize.Width * rightGradientPercent);
 
           using (Brush gradientBrush = new LinearGradientBrush(
-            new Rectangle(x - 1, 0, this.ClientSize.Width - x, this.ClientSize.Height),
+            new Rectangle(x - 1, 0, this.ClientSize.Width - x + 1, this.ClientSize.Height),
             Color.Transparent, rightGradientColor, LinearGradientMode.Horizontal))
             graphics.FillRectangle(gradientBrush,
               x, 0, this.ClientSize.Width - x, this.ClientSize.Height);
