@@ -11,6 +11,7 @@ namespace DravoVanSoftware.Common.Visuals
     public class PopupFormBase : System.Windows.Forms.Form
     {
         private bool isShowing;
+        private bool isClosing;
 
         public PopupFormBase()
         { }
@@ -98,7 +99,7 @@ namespace DravoVanSoftware.Common.Visuals
             // overlaps rect's bottom edge by one pixel. Only the vertical position is fitted to
             // the screen. Example: rect runs from Y 680 to 700, Height is 150 and the working area
             // ends at 800. Since 699 + 150 passes 800, Y becomes 680 - 150 + 1 = 531.
-            Rectangle bounds = Screen.GetWorkingArea(this);
+            Rectangle bounds = Screen.GetWorkingArea(rect);
             if (location.Y + Height > bounds.Bottom)
             {
                 // Too low, so show it above the source rect instead.
@@ -131,6 +132,9 @@ namespace DravoVanSoftware.Common.Visuals
         {
             // Hide before raising PopupClosed, then close and dispose. Handlers must not reuse
             // this form afterwards.
+            if (isClosing)
+                return;
+            isClosing = true;
             Hide();
             OnPopupClosed();
             Close();
