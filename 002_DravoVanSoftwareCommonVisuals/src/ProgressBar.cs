@@ -129,7 +129,7 @@ namespace DravoVanSoftware.Common.Visuals
 
       int i = 3;
       using (Brush barBrush = new SolidBrush(barColor))
-      using (Brush barBrushGrad = new System.Drawing.Drawing2D.LinearGradientBrush(new Rectangle(0, 4, barWidth, Height - 4 - 4 - 2), Color.FromArgb(180, theme.SubHeader), Color.Transparent, System.Drawing.Drawing2D.LinearGradientMode.Vertical))
+      using (Brush barBrushGrad = new System.Drawing.Drawing2D.LinearGradientBrush(new Rectangle(0, 4, barWidth, Math.Max(1, Height - 4 - 4 - 2)), Color.FromArgb(180, theme.SubHeader), Color.Transparent, System.Drawing.Drawing2D.LinearGradientMode.Vertical))
       {
         // Starting at half a step means a bar is drawn once Percent passes its midpoint. With 28
         // bars and Percent 0.5, midpoints 0.018 + k × 0.0357 stay below 0.5 for k up to 13, so 14
