@@ -1258,7 +1258,7 @@ namespace DravoVanSoftware.Common.Visuals
          if (rowNum < lastVisibleRow)
             rowNum = lastVisibleRow;
          else
-            rowNum = FindRowOnePageDown(rowNum);
+            rowNum = Math.Min(FindRowOnePageDown(rowNum), GetRows().Count - 1);
 
          SetSelectedRowNum(rowNum);
       }
@@ -2294,7 +2294,7 @@ namespace DravoVanSoftware.Common.Visuals
          // firstSelectedElement. Both need MultiSelect; otherwise the click selects only this row.
          bool bShift = (Control.ModifierKeys & Keys.Shift) == Keys.Shift;
          bool bToggle = (Control.ModifierKeys & Keys.Control) == Keys.Control || simpleMultiSelect;
-         if (element != null && MultiSelect && (bShift && firstSelectedElement != null && element != firstSelectedElement || bToggle))
+         if (element != null && MultiSelect && (bShift && firstSelectedElement != null && element != firstSelectedElement && GetRowsElementMap().ContainsKey(firstSelectedElement) || bToggle))
          {
             if (bToggle)
             {
