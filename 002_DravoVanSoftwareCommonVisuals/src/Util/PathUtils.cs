@@ -117,7 +117,14 @@ namespace DravoVanSoftware.Common.Visuals.Util
             // write.
             System.Text.StringBuilder path = new System.Text.StringBuilder(256);
             uint length = (uint)path.Capacity;
-            GetLongPathName(filename, path, length);
+            uint result = GetLongPathName(filename, path, length);
+            if (result > length)
+            {
+                path = new System.Text.StringBuilder((int)result);
+                result = GetLongPathName(filename, path, result);
+            }
+            if (result == 0 || result > (uint)path.Capacity)
+                return filename;
 
             return path.ToString();
         }
