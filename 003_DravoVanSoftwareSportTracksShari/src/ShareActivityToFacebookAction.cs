@@ -164,29 +164,35 @@ namespace DravoVanSoftware.SportTracks.Sharing.FacebookPlugin
             // An empty message is never sent.
             if (sendResult == DialogResult.OK && updateDialog.StatusUpdateMessageText.Length > 0)
             {
-                try
+                bool resend;
+                do
                 {
-                    Cursor.Current = Cursors.WaitCursor;
-                    if (service.PostStatusUpdate(updateDialog.StatusUpdateMessageText))
+                    resend = false;
+                    try
                     {
-                        MessageDialog.Show(ResourceLookup.ShareActivityToFacebookAction_Success, Title, MessageBoxButtons.OK, MessageBoxIcon.Information);
+                        Cursor.Current = Cursors.WaitCursor;
+                        if (service.PostStatusUpdate(updateDialog.StatusUpdateMessageText))
+                        {
+                            MessageDialog.Show(ResourceLookup.ShareActivityToFacebookAction_Success, Title, MessageBoxButtons.OK, MessageBoxIcon.Information);
+                        }
                     }
-                }
-                catch (Exception e)
-                {
-                    // Reset here because the message box would otherwise show the wait cursor.
-                    Cursor.Current = Cursors.Default;
-                    DialogResult retry = MessageDialog.Show(String.Format(ResourceLookup.ShareActivityToFacebookAction_SendError, e.Message), Title, MessageBoxButtons.RetryCancel, MessageBoxIcon.Error);
-                    // Retry only leaves this method as well; nothing here sends again.
-                    if (retry == DialogResult.Cancel)
+                    catch (Exception e)
                     {
-                        return;
+                        // Reset here because the message box would otherwise show the wait cursor.
+                        Cursor.Current = Cursors.Default;
+                        DialogResult retry = MessageDialog.Show(String.Format(ResourceLookup.ShareActivityToFacebookAction_SendError, e.Message), Title, MessageBoxButtons.RetryCancel, MessageBoxIcon.Error);
+                        // Retry sends the same message again.
+                        if (retry == DialogResult.Cancel)
+                        {
+                            return;
+                        }
+                        resend = true;
                     }
-                }
-                finally
-                {
-                    Cursor.Current = Cursors.Default;
-                }
+                    finally
+                    {
+                        Cursor.Current = Cursors.Default;
+                    }
+                } while (resend);
             }
         }
 
