@@ -940,6 +940,7 @@ namespace DravoVanSoftware.SportTracks.Mapping.Google
          if (overlaysByScriptObject.TryGetValue(overlayScriptObject, out omgr))
          {
             Point p = this.PointToClient(Control.MousePosition);
+            this.mouseDownButtons = Control.MouseButtons;
             // Overlay events report mouseDownButtons rather than Control.MouseButtons.
             omgr.OnMouseDown(new MouseEventArgs(this.mouseDownButtons, 1, p.X, p.Y, 0));
          }
