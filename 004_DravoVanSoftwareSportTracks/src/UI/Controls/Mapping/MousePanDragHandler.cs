@@ -254,9 +254,14 @@ namespace DravoVanSoftware.SportTracks.UI.Controls.Mapping
                 {
                     System.Uri uri = new System.Uri(url);
                     url = uri.LocalPath;
+                    IntPtr handle = LoadCursorFromFile(url);
+                    if (handle == IntPtr.Zero)
+                    {
+                        return;
+                    }
                     lock (cursorLock)
                     {
-                        this.cursor = new System.Windows.Forms.Cursor(LoadCursorFromFile(url));
+                        this.cursor = new System.Windows.Forms.Cursor(handle);
                         disposeCursor = true;
                     }
                     return;
