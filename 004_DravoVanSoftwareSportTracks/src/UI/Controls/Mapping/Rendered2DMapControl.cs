@@ -697,8 +697,7 @@ namespace DravoVanSoftware.SportTracks.UI.Controls.Mapping
       DateTime mouseDownTime = DateTime.Now;
       SetHighlighted(HitTestOverlayContainers());
       // Only MapMarker overlays take mouse-down. A press on any other overlay, or on empty map,
-      // goes to the base handler. In that case a drag always starts, even when CanMouseDrag is
-      // false.
+      // goes to the base handler. In that case a drag starts only when CanMouseDrag is true.
       if (highlighted != null && CanOverlayMouseDown(highlighted))
       {
         // The second press of a double click is not forwarded as a mouse-down. OnMouseDoubleClick
@@ -715,7 +714,10 @@ namespace DravoVanSoftware.SportTracks.UI.Controls.Mapping
       else
       {
         base.OnMouseDown(e);
-        panDragHandler.StartDragging();
+        if (CanMouseDrag)
+        {
+          panDragHandler.StartDragging();
+        }
       }
       UpdateCursor();
     }
