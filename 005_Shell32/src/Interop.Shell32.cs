@@ -48,13 +48,13 @@ namespace Shell32
 		//
 		// Summary:
 		//     Occurs when the selection of the current folder has changed.
-		[DispId(0x1)]
+		[DispId(200)]
 		[MethodImpl(MethodImplOptions.InternalCall)]
 		void SelectionChanged();
 		//
 		// Summary:
 		//     Occurs when the enumeration of items in the folder view has completed.
-		[DispId(0x2)]
+		[DispId(201)]
 		[MethodImpl(MethodImplOptions.InternalCall)]
 		void EnumDone();
 		//
@@ -62,7 +62,7 @@ namespace Shell32
 		//     Occurs after a shortcut menu verb has been invoked. This method allows you to
 		//     do your own post-processing if your application or a third-party application
 		//     implements a verb.
-		[DispId(0x3)]
+		[DispId(202)]
 		[MethodImpl(MethodImplOptions.InternalCall)]
 		[return: MarshalAs(UnmanagedType.VariantBool)]
 		bool VerbInvoked();
@@ -72,13 +72,13 @@ namespace Shell32
 		//     This method allows you to do your own post-processing if the default verb on
 		//     an item in the folder view was invoked.
 		[MethodImpl(MethodImplOptions.InternalCall)]
-		[DispId(4)]
+		[DispId(203)]
 		[return: MarshalAs(UnmanagedType.VariantBool)]
 		bool DefaultVerbInvoked();
 		//
 		// Summary:
 		//     Occurs when dragging of a folder item from the view is about to begin.
-		[DispId(5)]
+		[DispId(204)]
 		[return: MarshalAs(UnmanagedType.VariantBool)]
 		[MethodImpl(MethodImplOptions.InternalCall)]
 		bool BeginDrag();
@@ -556,7 +556,15 @@ namespace Shell32
 			{
 				if (m_ConnectionPoint != null)
 				{
+					int HelperCount = m_aEventSinkHelpers.Count;
+					for (int index = 0; (index < HelperCount); index++)
+					{
+						DShellFolderViewEvents_SinkHelper tempSinkHelper = ((DShellFolderViewEvents_SinkHelper)(m_aEventSinkHelpers[index]));
+						m_ConnectionPoint.Unadvise(tempSinkHelper.m_dwCookie);
+					}
 					Marshal.ReleaseComObject(m_ConnectionPoint);
+					m_ConnectionPoint = null;
+					m_aEventSinkHelpers = null;
 				}
 			}
 			finally
@@ -1053,7 +1061,15 @@ namespace Shell32
 			{
 				if (m_ConnectionPoint != null)
 				{
+					int HelperCount = m_aEventSinkHelpers.Count;
+					for (int index = 0; (index < HelperCount); index++)
+					{
+						DSearchCommandEvents_SinkHelper tempSinkHelper = ((DSearchCommandEvents_SinkHelper)(m_aEventSinkHelpers[index]));
+						m_ConnectionPoint.Unadvise(tempSinkHelper.m_dwCookie);
+					}
 					Marshal.ReleaseComObject(m_ConnectionPoint);
+					m_ConnectionPoint = null;
+					m_aEventSinkHelpers = null;
 				}
 			}
 		}
