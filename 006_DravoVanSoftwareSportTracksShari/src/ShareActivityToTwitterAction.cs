@@ -144,6 +144,7 @@ namespace DravoVanSoftware.SportTracks.Sharing.TwitterPlugin
             // Nothing is posted on Cancel or when the message is empty.
             if (sendTweetDialog.ShowDialog() == DialogResult.OK && sendTweetDialog.TweetText.Length > 0)
             {
+            sendTweet:
                 try
                 {
                     Cursor.Current = Cursors.WaitCursor;
@@ -157,6 +158,7 @@ namespace DravoVanSoftware.SportTracks.Sharing.TwitterPlugin
                     Cursor.Current = Cursors.Default;
                     if (MessageDialog.Show(string.Format(ResourceLookup.ShareActivityToTwitterAction_SendError, ex.Message), Title, MessageBoxButtons.RetryCancel, MessageBoxIcon.Error) == DialogResult.Cancel)
                         return;
+                    goto sendTweet;
                 }
                 finally { Cursor.Current = Cursors.Default; }
             }
