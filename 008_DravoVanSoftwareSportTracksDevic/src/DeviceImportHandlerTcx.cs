@@ -440,7 +440,10 @@ namespace DravoVanSoftware.SportTracks.Device.GarminAPI
                activity.Notes = inActivity.Notes;
                // Device notes use bare line feeds; they are converted to the platform newline so
                // they display as separate lines.
-               activity.Notes = activity.Notes.Replace("\n", Environment.NewLine);
+               if (activity.Notes != null)
+               {
+                  activity.Notes = activity.Notes.Replace("\n", Environment.NewLine);
+               }
 
                for (int i = 0; i < inActivity.Lap.Length; i++)
                {
