@@ -171,8 +171,8 @@ namespace DravoVanSoftware.SportTracks.Device.GarminAPI
 				}
 			}
 			// Trailing records after the last session message are imported only if at least one
-			// lap followed it. They are attributed to the last session seen.
-			if (num < fitFileData.Records.Count && list.Count > 0)
+			// lap followed it and a session was seen. They are attributed to the last session seen.
+			if (num < fitFileData.Records.Count && list.Count > 0 && sessionData != null)
 			{
 				ProcessRecords(sessionData, list, dictionary, fitFileData.Records, num, fitFileData.Records.Count - 1);
 			}
@@ -457,7 +457,7 @@ namespace DravoVanSoftware.SportTracks.Device.GarminAPI
 			// Applies only when the first timer start comes after the activity start time.
 			if (dateTime4 != DateTime.MinValue && dateTime4 > activity.StartTime)
 			{
-				((ICollection<IValueRange<DateTime>>)activity.TimerPauses).Add((IValueRange<DateTime>)new ValueRange<DateTime>(dateTime4, activity.StartTime));
+				((ICollection<IValueRange<DateTime>>)activity.TimerPauses).Add((IValueRange<DateTime>)new ValueRange<DateTime>(activity.StartTime, dateTime4));
 				activity.DistanceMetersTrack.Add(dateTime4, 0f);
 			}
 			if (activity.DistanceMetersTrack.Count == 0)
