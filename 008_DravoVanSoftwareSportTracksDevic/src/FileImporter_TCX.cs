@@ -231,8 +231,8 @@ namespace DravoVanSoftware.SportTracks.Device.GarminAPI
 
                         if (activity != null)
                         {
-                           // Following legs are filed under the first leg's sport, not their own.
-                           this.SetActivityCategory(categories, multiSportSession.FirstSport.Activity.Sport, activity);
+                           // Following legs are filed under their own sport.
+                           this.SetActivityCategory(categories, inActivity.Sport, activity);
                         }
 
                         currentActivity++;
