@@ -101,7 +101,7 @@ namespace DravoVanSoftware.SportTracks.Device.GarminAPI.FitFile
                 if (filePath != null)
                 {
                     // FileMode.Open throws if the file does not exist, before any data is created.
-                    fileStream = System.IO.File.Open(filePath, FileMode.Open);
+                    fileStream = System.IO.File.Open(filePath, FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
                 }
 
                 file = new FitFileData();
@@ -306,6 +306,7 @@ namespace DravoVanSoftware.SportTracks.Device.GarminAPI.FitFile
         /// </summary>
         private void ReadCompressedDataMessage(BinaryReader fileReader, DefinitionMessage definition, byte timeOffset)
         {
+            uint startPosition = readerPosition;
             try
             {
                 // The first compressed record after a compressed-time event sets the rollover to
@@ -365,8 +366,9 @@ namespace DravoVanSoftware.SportTracks.Device.GarminAPI.FitFile
             }
             catch
             {
-                fileReader.ReadBytes((int)definition.FieldsTotalDataSize);
-                readerPosition += definition.FieldsTotalDataSize;
+                uint remaining = definition.FieldsTotalDataSize - (readerPosition - startPosition);
+                fileReader.ReadBytes((int)remaining);
+                readerPosition += remaining;
             }
         }
 
@@ -377,6 +379,7 @@ namespace DravoVanSoftware.SportTracks.Device.GarminAPI.FitFile
         /// </summary>
         private void ReadDataMessage(BinaryReader fileReader, DefinitionMessage definition)
         {
+            uint startPosition = readerPosition;
             try
             {
                 MessageNums messageNum = (MessageNums)definition.GlobalMessageNumber;
@@ -418,8 +421,9 @@ namespace DravoVanSoftware.SportTracks.Device.GarminAPI.FitFile
             }
             catch
             {
-                fileReader.ReadBytes((int)definition.FieldsTotalDataSize);
-                readerPosition += definition.FieldsTotalDataSize; ;
+                uint remaining = definition.FieldsTotalDataSize - (readerPosition - startPosition);
+                fileReader.ReadBytes((int)remaining);
+                readerPosition += remaining;
             }
         }
 
@@ -1974,6 +1978,7 @@ namespace DravoVanSoftware.SportTracks.Device.GarminAPI.FitFile
             foreach (FieldDefinition fieldDefinition in definition.FieldDefinitions)
             {
                 BaseTypes baseType = (BaseTypes)fieldDefinition.BaseType;
+                readerPosition += fieldDefinition.DataSize;
                 switch (baseType)
                 {
                     case BaseTypes.ENUM:
@@ -2053,8 +2058,8 @@ namespace DravoVanSoftware.SportTracks.Device.GarminAPI.FitFile
                         break;
 
                     case BaseTypes.STRING:
-                        char[] chars = fileReader.ReadChars((int)fieldDefinition.DataSize);
-                        values.Add(new String(chars));
+                        byte[] stringBytes = fileReader.ReadBytes((int)fieldDefinition.DataSize);
+                        values.Add(System.Text.Encoding.UTF8.GetString(stringBytes));
                         break;
 
                     case BaseTypes.FLOAT32:
@@ -2094,8 +2099,6 @@ namespace DravoVanSoftware.SportTracks.Device.GarminAPI.FitFile
                         values.Add(null);
                         break;
                 }
-
-                readerPosition += fieldDefinition.DataSize;
             }
 
             return values;
