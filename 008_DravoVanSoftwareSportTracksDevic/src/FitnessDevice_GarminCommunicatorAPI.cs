@@ -173,6 +173,7 @@ namespace DravoVanSoftware.SportTracks.Device.GarminAPI
                   Trace.WriteLine("importTCX:" + importTCX);
                   Trace.WriteLine("importFIT:" + importFIT);
                   Trace.WriteLine("importGPX:" + importGPX);
+                  importHandler = null;
                   // For now we pick the most prioritized!
                   if (importTCX)
                   {
