@@ -181,9 +181,10 @@ namespace DravoVanSoftware.SportTracks.OnlineSyncPlugin
 		{
 			// Load the distinct selected category
 			category = null;
+			int selectedCount = 0;
 			if (this.view != null)
 				foreach (Data.Fitness.IActivityCategory selected in this.view.SelectionProvider.SelectedItems)
-					category = selected;
+					category = ++selectedCount == 1 ? selected : null;
 
 			// Enable/disable controls based on whether categories are selected (don't allow messup from multiple-selects)
 			this.sportSelector.Enabled = category != null;
