@@ -195,10 +195,10 @@ namespace DravoVanSoftware.SportTracks.OnlineSyncPlugin.Service
                     if (!hasValue)
                     {
                         hasValue = true;
-                        // The offset is taken from the first kept entry. Each entry's elapsed
+                        // The offset is taken from the series start. Each entry's elapsed
                         // seconds are then added to it, so the times stay relative to the activity
                         // start.
-                        offset = dataSeries.EntryDateTime(entry) - activityStart;
+                        offset = dataSeries.StartTime - activityStart;
                         writer.WritePropertyName(name);
                         writer.WriteStartArray();
                     }
