@@ -135,7 +135,7 @@ namespace DravoVanSoftware.SportTracks.OnlineSyncPlugin.Service
 				// A missing "part_of" leaves 0, which the serializer also treats as having no
 				// parent.
 				if (obj.TryGetValue("part_of", out token))
-					partOf = (long)(float)token;
+					partOf = (long)token;
 				if (obj.TryGetValue("type", out token))
 					type = token.ToString();
 				if (obj.TryGetValue("brand", out token))
@@ -181,7 +181,7 @@ namespace DravoVanSoftware.SportTracks.OnlineSyncPlugin.Service
 					{
 						foreach (JToken t in (JArray)token)
 						{
-							activities.Add((long)(float)t);
+							activities.Add((long)t);
 						}
 					}
 				}
