@@ -28,5 +28,12 @@ namespace DravoVanSoftware.Common.Data.Tests
             Assert.Equal("Sum", CustomDataFieldGroupAggregation.Label(CustomDataFieldGroupAggregation.AggregationType.Sum));
             Assert.Equal("Drill", SwimStroke.Label(SwimStroke.Type.Drill));
         }
+
+        [Fact]
+        public void LoggerWritesErrorsWithNoPathSet()
+        {
+            Logger.GetLogger(GetType()).Error(new System.Exception("push failed"));
+            Assert.Contains("push failed", System.IO.File.ReadAllText(Logger.LogFilePath));
+        }
     }
 }

@@ -85,6 +85,10 @@ namespace DravoVanSoftware.Common.Visuals.Tests
             KeyCalendar calendar = new KeyCalendar();
             List<DateTime> clicked = new List<DateTime>();
             calendar.DayClick += delegate(object sender, Calendar.DayClickEventArgs e) { clicked.Add(e.DateClicked); };
+            // With nothing selected yet, a key moves from the first day of the month shown.
+            calendar.Press(Keys.Up);
+            Assert.Single(clicked);
+            clicked.Clear();
             calendar.SetSelected(new DateTime(2024, 1, 31));
             calendar.Press(Keys.Right);
             calendar.Press(Keys.Down);

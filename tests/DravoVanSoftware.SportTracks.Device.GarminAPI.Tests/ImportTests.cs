@@ -190,6 +190,13 @@ namespace DravoVanSoftware.SportTracks.Device.GarminAPI.Tests
             IValueRange<DateTime> pause = Assert.Single(run.TimerPauses);
             Assert.Equal(Start.AddSeconds(100), pause.Lower);
             Assert.Equal(Start.AddSeconds(120), pause.Upper);
+
+            // Each leg of a multisport session is filed under its own sport.
+            Func<int, string, string> leg = (minutes, sport) => System.Text.RegularExpressions.Regex.Match(TcxActivity(minutes, sport), "<Activity .*</Activity>").Value;
+            string error;
+            IList<IActivity> legs = form.ImportFile(Write("brick.tcx", "<?xml version=\"1.0\"?><TrainingCenterDatabase xmlns=\"http://www.garmin.com/xmlschemas/TrainingCenterDatabase/v2\"><Activities><MultiSportSession><FirstSport>" +
+                leg(20, "Running") + "</FirstSport><NextSport>" + leg(30, "Biking") + "</NextSport></MultiSportSession></Activities></TrainingCenterDatabase>"), out error);
+            Assert.Equal(new[] { "Run", "Bike" }, legs.Select(a => a.Category.Name));
         }
 
         [Fact]

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using DravoVanSoftware.Common.Data.Fitness;
 using DravoVanSoftware.Common.Data.Measurement;
 using DravoVanSoftware.SportTracks.Host;
@@ -58,6 +59,12 @@ namespace DravoVanSoftware.SportTracks.OnlineSyncPlugin.Tests
             info.Share = ActivityCategorySyncInfo.Sharing.Friends;
             info.Save();
             Assert.Equal("friends", (string)Upload(activity)["privacy"]);
+
+            // A track that starts with a gap keeps each sample at its own time.
+            activity.HeartRatePerMinuteTrack = new DravoVanSoftware.Common.Data.NumericTimeDataSeries();
+            activity.HeartRatePerMinuteTrack.Add(activity.StartTime, float.NaN);
+            activity.HeartRatePerMinuteTrack.Add(activity.StartTime.AddSeconds(10), 130);
+            Assert.Equal(new long[] { 10, 130 }, ((JArray)Upload(activity)["heartrate"]).Select(t => (long)t));
         }
 
         [Fact]
