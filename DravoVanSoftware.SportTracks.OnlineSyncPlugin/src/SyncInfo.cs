@@ -436,14 +436,14 @@ namespace DravoVanSoftware.SportTracks.OnlineSyncPlugin
 
             if (removedEquipment.Count > 0)
             {
-                XmlElement actlist = doc.CreateElement(xmlTags.deletedGear);
-                e.AppendChild(actlist);
+                XmlElement gearlist = doc.CreateElement(xmlTags.deletedGear);
+                e.AppendChild(gearlist);
 
-                foreach (long nid in removedEquipment.Keys)
+                foreach (long id in removedEquipment.Keys)
                 {
                     XmlElement item = doc.CreateElement(xmlTags.gear);
-                    actlist.AppendChild(item);
-                    item.SetAttribute(xmlTags.id, nid.ToString());
+                    gearlist.AppendChild(item);
+                    item.SetAttribute(xmlTags.id, id.ToString());
                 }
             }
 

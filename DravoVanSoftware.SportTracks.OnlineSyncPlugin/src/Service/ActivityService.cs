@@ -280,7 +280,7 @@ namespace DravoVanSoftware.SportTracks.OnlineSyncPlugin.Service
                 WriteNameStringValue(writer, "notes", activity.Notes);
                 // Calories are stored in kilocalories locally but sent as kilojoules. The reader
                 // takes "calories" back as kilojoules.
-                WriteNameDoubleValue(writer, "calories", Energy.Convert((double)activity.TotalCalories, Energy.Units.Kilocalorie, Energy.Units.Kilojoule));
+                WriteNameDoubleValue(writer, "calories", Energy.Convert(activity.TotalCalories, Energy.Units.Kilocalorie, Energy.Units.Kilojoule));
 
                 IZoneCategory climbZone = Plugin.Instance.Application.DisplayOptions.SelectedClimbZone;
                 // With no climb zone selected, the entered ascent and descent totals are sent.
@@ -341,7 +341,7 @@ namespace DravoVanSoftware.SportTracks.OnlineSyncPlugin.Service
                         WriteNameStringValue(writer, "start_time", ToDateTime(lapInfo.StartTime, activity.TimeZoneUtcOffset));
                         WriteNameFloatValue(writer, "distance", lapInfo.LapDistanceMeters);
                         WriteNameDoubleValue(writer, "duration", lapInfo.LapElapsed.TotalSeconds);
-                        WriteNameDoubleValue(writer, "calories", Energy.Convert((double)activity.Laps[i].TotalCalories, Energy.Units.Kilocalorie, Energy.Units.Kilojoule));
+                        WriteNameDoubleValue(writer, "calories", Energy.Convert(activity.Laps[i].TotalCalories, Energy.Units.Kilocalorie, Energy.Units.Kilojoule));
                         // Average speed is skipped for a zero-length lap to avoid dividing by
                         // zero. For example, 1000 m in 250 s gives 4 m/s.
                         if (lapInfo.LapElapsed.TotalSeconds>0) WriteNameDoubleValue(writer, "avg_speed", lapInfo.LapDistanceMeters / lapInfo.LapElapsed.TotalSeconds);
@@ -414,10 +414,10 @@ namespace DravoVanSoftware.SportTracks.OnlineSyncPlugin.Service
                     WriteTrackData(writer, activity.StartTime, "elevation", filledInElevationTrack, false);
                 }
                 //If we don't have explicit distance, use the distance computed from the GPS
-                if (!WriteTrackData(writer, activity.StartTime, "distance", (INumericTimeDataSeries)activity.DistanceMetersTrack, false)
+                if (!WriteTrackData(writer, activity.StartTime, "distance", activity.DistanceMetersTrack, false)
                     && activity.GPSRoute != null)
                 {
-                    WriteTrackData(writer, activity.StartTime, "distance", (INumericTimeDataSeries)activity.GPSRoute.GetDistanceMetersTrack(), false);
+                    WriteTrackData(writer, activity.StartTime, "distance", activity.GPSRoute.GetDistanceMetersTrack(), false);
                 }
                 WriteTrackData(writer, activity.StartTime, "heartrate", activity.HeartRatePerMinuteTrack, true);
                 if (!poolSwim)
@@ -631,8 +631,8 @@ namespace DravoVanSoftware.SportTracks.OnlineSyncPlugin.Service
                             // Distance goes into its own track type and all the other tracks go
                             // into a plain numeric series. Each name is added once, so
                             // dataTracks.Add cannot meet a duplicate key here.
-                            INumericTimeDataSeries trackData = (dataTrackName=="distance") ? (INumericTimeDataSeries)new DistanceDataTrack() :
-                                (INumericTimeDataSeries)new NumericTimeDataSeries();
+                            INumericTimeDataSeries trackData = (dataTrackName=="distance") ? new DistanceDataTrack() :
+                                new NumericTimeDataSeries();
                             for (int index = 0; index < count; index += 2)
                             {
                                 // The reader treats every track array as flat alternating pairs:

@@ -249,9 +249,7 @@ namespace DravoVanSoftware.SportTracks.OnlineSyncPlugin.Service
 
 			CreateResult create = new CreateResult(uri);
 
-			long itemId = (long)create.Id;
-
-			SetPhoto(cookie, itemId, item);
+			SetPhoto(cookie, create.Id, item);
 
 			return create;
 		}
@@ -390,7 +388,7 @@ namespace DravoVanSoftware.SportTracks.OnlineSyncPlugin.Service
 				writer.WriteStartObject();
 				if (postData.Create)
 				{ // guid is not to be included when updating
-					WriteNameStringValue(writer, "guid", (string)item.ReferenceId);
+					WriteNameStringValue(writer, "guid", item.ReferenceId);
 				}
 
 				// A child item sends "part_of" and never "type". If its parent has no remote id
@@ -412,7 +410,7 @@ namespace DravoVanSoftware.SportTracks.OnlineSyncPlugin.Service
 				WriteNameStringValue(writer, "model", item.Model);
 				// Weight is always sent in kilograms. "weight_units" only carries the display
 				// unit.
-				WriteNameFloatZeroValue(writer, "weight", (float)item.WeightKilograms);
+				WriteNameFloatZeroValue(writer, "weight", item.WeightKilograms);
 				Weight.Units units = item.WeightUnits;
 				if (units == Weight.Units.Stone)
 					units = Weight.Units.Pound;

@@ -63,12 +63,12 @@ namespace DravoVanSoftware.SportTracks.OnlineSyncPlugin.Service
 			string str = time.Year.ToString() + "-" + time.Month.ToString("00") + "-" + time.Day.ToString("00") + "T" +
 				time.Hour.ToString("00") + ":" + time.Minute.ToString("00") + ":" + time.Second.ToString("00");
 			// Seconds within the offset are dropped by the int cast.
-			int individualMinutes = (int)timezone.TotalMinutes;
-			str += individualMinutes >= 0 ? "+" : "-";
-			individualMinutes = Math.Abs(individualMinutes);
-			int individualHours = (int)Math.Floor((double)(individualMinutes / 60));
-			individualMinutes -= individualHours * 60;
-			str += individualHours.ToString("00") + ":" + individualMinutes.ToString("00");
+			int offsetMinutes = (int)timezone.TotalMinutes;
+			str += offsetMinutes >= 0 ? "+" : "-";
+			offsetMinutes = Math.Abs(offsetMinutes);
+			int offsetHours = offsetMinutes / 60;
+			offsetMinutes -= offsetHours * 60;
+			str += offsetHours.ToString("00") + ":" + offsetMinutes.ToString("00");
 			return str;
 		}
 	}

@@ -171,7 +171,7 @@ namespace DravoVanSoftware.SportTracks.OnlineSyncPlugin.Sync
                     // Clear these fields to avoid problems caused by modifying the primary
                     // data (due to use of entered data on laps)
                     existing.Laps.Clear();
-                    ((IGPSRouteItem)existing).GPSRoute = null;
+                    existing.GPSRoute = null;
                     existing.ElevationMetersTrack = null;
                     existing.DistanceMetersTrack = null;
                     existing.HeartRatePerMinuteTrack = null;
@@ -180,7 +180,7 @@ namespace DravoVanSoftware.SportTracks.OnlineSyncPlugin.Sync
                     existing.TimerPauses.Clear();
                     existing.StartTime = activityData.startTime.ToUniversalTime();
 
-                    Trace.WriteLine("<LOCAL update " + ((IGPSRouteItem)existing).ReferenceId + " (" + existing.StartTime.ToShortDateString() + " - " + existing.StartTime.ToShortTimeString() + ")");
+                    Trace.WriteLine("<LOCAL update " + existing.ReferenceId + " (" + existing.StartTime.ToShortDateString() + " - " + existing.StartTime.ToShortTimeString() + ")");
                     string name = existing.Name;
                     Trace.WriteLine("Before category = " + CategoryPrefiller.CategoryPath(existing.Category, false));
                     UpdateActivityData(existing, activityData);
@@ -222,7 +222,7 @@ namespace DravoVanSoftware.SportTracks.OnlineSyncPlugin.Sync
                     string category = CategoryPrefiller.CategoryPath(activity.Category, false);
                     if (category == activityData.name)
                         activity.Name = name;   // Don't overwrite an auto assigned name with the same thing manually...
-                    Trace.WriteLine("<LOCAL add new " + ((IGPSRouteItem)activity).ReferenceId + " (" + activity.StartTime.ToShortDateString() + " - " + activity.StartTime.ToShortTimeString() + ")");
+                    Trace.WriteLine("<LOCAL add new " + activity.ReferenceId + " (" + activity.StartTime.ToShortDateString() + " - " + activity.StartTime.ToShortTimeString() + ")");
                     ActivitySyncInfo syncinfo = new ActivitySyncInfo(activity);
                     syncinfo.SyncDate = DateTime.Now.ToUniversalTime();
                     syncinfo.Save();
@@ -237,7 +237,7 @@ namespace DravoVanSoftware.SportTracks.OnlineSyncPlugin.Sync
             {
                 application.MainWindow.BeginInvoke((MethodInvoker)delegate
                 {
-                    Trace.WriteLine("<LOCAL delete " + ((IGPSRouteItem)activity).ReferenceId + " (" + activity.StartTime.ToShortDateString() + " - " + activity.StartTime.ToShortTimeString() + ")");
+                    Trace.WriteLine("<LOCAL delete " + activity.ReferenceId + " (" + activity.StartTime.ToShortDateString() + " - " + activity.StartTime.ToShortTimeString() + ")");
                     Logbook.Activities.Remove(activity);
                 });
             }
@@ -275,7 +275,7 @@ namespace DravoVanSoftware.SportTracks.OnlineSyncPlugin.Sync
             foreach (ActivityService.FitnessActivityLapData lapData in activityData.laps)
             {
                 // The lap start is converted to UTC, and a float duration is taken as seconds.
-                ILapInfo lapInfo = activity.Laps.Add(lapData.startTime.ToUniversalTime(), TimeSpan.FromSeconds((double)lapData.duration));
+                ILapInfo lapInfo = activity.Laps.Add(lapData.startTime.ToUniversalTime(), TimeSpan.FromSeconds(lapData.duration));
                 lapInfo.Rest = lapData.rest;
 
                 // Simple lap data
@@ -315,7 +315,7 @@ namespace DravoVanSoftware.SportTracks.OnlineSyncPlugin.Sync
 
             // GPS route and data tracks
             activity.Location = activityData.locationName;
-            ((IGPSRouteItem)activity).GPSRoute = activityData.gpsRoute;
+            activity.GPSRoute = activityData.gpsRoute;
             // A track that the remote data does not have is set to null, which removes any earlier
             // track of that kind.
             activity.ElevationMetersTrack = activityData.dataTracks.ContainsKey(@"elevation")? activityData.dataTracks[@"elevation"] : null;
@@ -632,8 +632,8 @@ namespace DravoVanSoftware.SportTracks.OnlineSyncPlugin.Sync
                 ActivitySyncInfo infosync = new ActivitySyncInfo(activity);
                 // Activities that were never given a remote id have no server record. They are
                 // kept no matter what the server's list says.
-                if (infosync.RemoteId <= 0 && !restoreUse.ContainsKey(((IGPSRouteItem)activity).ReferenceId))
-                    restoreUse.Add(((IGPSRouteItem)activity).ReferenceId, activity);
+                if (infosync.RemoteId <= 0 && !restoreUse.ContainsKey(activity.ReferenceId))
+                    restoreUse.Add(activity.ReferenceId, activity);
 
             }
 
@@ -644,7 +644,7 @@ namespace DravoVanSoftware.SportTracks.OnlineSyncPlugin.Sync
                 if (activity != null)
                 {
                     // This skips activities that were kept locally, so none is added twice.
-                    if (!restoreUse.ContainsKey(((IGPSRouteItem)activity).ReferenceId))
+                    if (!restoreUse.ContainsKey(activity.ReferenceId))
                         item.ActivitiesUsedWith.Add(activity);
                 }
             }
