@@ -428,7 +428,7 @@ namespace DravoVanSoftware.SportTracks.Device.GarminAPI
                activity.HasStartTime = true;
 
                // Initialize a few things
-               bool firstPointOfTrack = false;
+               bool previousPointHadNoData = false;
                DateTime lastImportedTime = DateTime.MinValue;
 
                activity.ElevationMetersTrack = new NumericTimeDataSeries();
@@ -498,7 +498,7 @@ namespace DravoVanSoftware.SportTracks.Device.GarminAPI
 
                               // Starts true and is cleared by any value recorded for the point;
                               // true at the end means the point carried no data.
-                              bool trackHasData = true;
+                              bool pointHasNoData = true;
                               bool pauseDetected = false;
 
                               DateTime currentTime = trackpoint.Time;
@@ -513,29 +513,29 @@ namespace DravoVanSoftware.SportTracks.Device.GarminAPI
                                     AddActivityPoint(activity, currentTime, true, trackpoint.AltitudeMeters, trackpoint.AltitudeMetersSpecified, trackpoint.Position.LatitudeDegrees, trackpoint.Position.LongitudeDegrees);
                                     // Once a position is recorded, a standalone altitude is not
                                     // added again, since it was passed along with the point.
-                                    trackHasData = false;
+                                    pointHasNoData = false;
                                  }
                                  else if (trackpoint.AltitudeMetersSpecified)
                                  {
                                     AddTrackPoint(activity.ElevationMetersTrack, currentTime, (float)trackpoint.AltitudeMeters);
-                                    trackHasData = false;
+                                    pointHasNoData = false;
                                  }
                                  if (trackpoint.DistanceMetersSpecified)
                                  {
                                     AddTrackPoint(activity.DistanceMetersTrack, currentTime, (float)trackpoint.DistanceMeters);
-                                    trackHasData = false;
+                                    pointHasNoData = false;
                                  }
 
                                  if (trackpoint.HeartRateBpm != null)
                                  {
                                     AddTrackPoint(activity.HeartRatePerMinuteTrack, currentTime, (float)trackpoint.HeartRateBpm.Value);
-                                    trackHasData = false;
+                                    pointHasNoData = false;
                                  }
 
                                  if (trackpoint.CadenceSpecified)
                                  {
                                     AddTrackPoint(activity.CadencePerMinuteTrack, currentTime, (float)trackpoint.Cadence);
-                                    trackHasData = false;
+                                    pointHasNoData = false;
                                  }
 
                                  if (trackpoint.Extensions != null)
@@ -565,7 +565,7 @@ namespace DravoVanSoftware.SportTracks.Device.GarminAPI
                                                          {
                                                             float watts = (float)XmlConvert.ToDouble(node.InnerText);
                                                             AddTrackPoint(activity.PowerWattsTrack, currentTime, watts);
-                                                            trackHasData = false;
+                                                            pointHasNoData = false;
                                                          }
                                                          catch
                                                          {
@@ -577,7 +577,7 @@ namespace DravoVanSoftware.SportTracks.Device.GarminAPI
                                                          {
                                                             float cadence = (float)XmlConvert.ToDouble(node.InnerText);
                                                             AddTrackPoint(activity.CadencePerMinuteTrack, currentTime, cadence);
-                                                            trackHasData = false;
+                                                            pointHasNoData = false;
                                                          }
                                                          catch
                                                          {
@@ -604,13 +604,12 @@ namespace DravoVanSoftware.SportTracks.Device.GarminAPI
                                  // Case 1: The previous point carried no data, and this is not the first point of the activity.
                                  // Case 2: This is the first point in a track, but not the first track in the lap.
                                  bool notFirstPointOfActivity = j > 0 || (trackNumber == 0 && i > 0);
-                                 // firstPointOfTrack holds the previous point's no-data flag. A
-                                 // pause spans from the previous point's time to this one.
-                                 if ((firstPointOfTrack && notFirstPointOfActivity) || (trackNumber > 0 && j == 0))
+                                 // A pause spans from the previous point's time to this one.
+                                 if ((previousPointHadNoData && notFirstPointOfActivity) || (trackNumber > 0 && j == 0))
                                  {
                                     activity.TimerPauses.Add(new ValueRange<DateTime>(lastImportedTime, currentTime));
                                  }
-                                 else if (previousPauseDetected && !pauseDetected && !trackHasData)
+                                 else if (previousPauseDetected && !pauseDetected && !pointHasNoData)
                                  {
                                     // Add a timer pause under these conditions:
                                     // Case 1: This is the first point in a track.
@@ -626,7 +625,7 @@ namespace DravoVanSoftware.SportTracks.Device.GarminAPI
                               // starts at the most recent timestamp seen.
                               lastImportedTime = currentTime;
 
-                              firstPointOfTrack = trackHasData;
+                              previousPointHadNoData = pointHasNoData;
                               previousPauseDetected = pauseDetected;
                            }
                         }

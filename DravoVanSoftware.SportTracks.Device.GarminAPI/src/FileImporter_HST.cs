@@ -290,7 +290,7 @@ namespace DravoVanSoftware.SportTracks.Device.GarminAPI
 								for(int point_no = 0; point_no < track.Trackpoint.Length; point_no ++)
 								{
 									Trackpoint_t trackpoint = track.Trackpoint[point_no];
-									bool hasData = true;
+									bool hasNoData = true;
 
 									// A point earlier than the last kept time is skipped for every
 									// track, so each series stays in time order; the first point
@@ -302,31 +302,31 @@ namespace DravoVanSoftware.SportTracks.Device.GarminAPI
 											TrackUtil.AddActivityPoint(activity, trackpoint.Time, true,
 												trackpoint.AltitudeMeters, trackpoint.AltitudeMetersSpecified,
 												trackpoint.Position.LatitudeDegrees, trackpoint.Position.LongitudeDegrees);
-											hasData = false;
+											hasNoData = false;
 										}
 										else if (trackpoint.AltitudeMetersSpecified)
 										{
 											AddTrackPoint(activity.ElevationMetersTrack, trackpoint.Time, (float)trackpoint.AltitudeMeters);
-											hasData = false;
+											hasNoData = false;
 										}
 										if (trackpoint.DistanceMetersSpecified)
 										{
 											AddTrackPoint(activity.DistanceMetersTrack, trackpoint.Time, (float)trackpoint.DistanceMeters);
-											hasData = false;
+											hasNoData = false;
 										}
 										if (trackpoint.HeartRateBpmSpecified)
 										{
 											AddTrackPoint(activity.HeartRatePerMinuteTrack, trackpoint.Time, trackpoint.HeartRateBpm);
-											hasData = false;
+											hasNoData = false;
 										}
 										if (trackpoint.CadenceSpecified)
 										{
 											AddTrackPoint(activity.CadencePerMinuteTrack, trackpoint.Time, trackpoint.Cadence);
-											hasData = false;
+											hasNoData = false;
 										}
 
 										//previous had no data, end pause:
-										if (!hasData || timerPauses)
+										if (!hasNoData || timerPauses)
 										{
 											// startPause is reset for each track, so only the
 											// first point of a track can open a pause; later
@@ -342,11 +342,11 @@ namespace DravoVanSoftware.SportTracks.Device.GarminAPI
 										}
 									}
 
-									// hasData is false when the point fed any series, so prevTime
+									// hasNoData is false when the point fed any series, so prevTime
 									// only advances on points that carried data; timeDuplicates is
 									// never set here, so data-less points leave prevTime
 									// unchanged.
-									if (!hasData || timeDuplicates)
+									if (!hasNoData || timeDuplicates)
 									{
 										prevTime = trackpoint.Time;
 									}

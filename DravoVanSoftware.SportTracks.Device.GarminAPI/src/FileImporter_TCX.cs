@@ -308,7 +308,7 @@ namespace DravoVanSoftware.SportTracks.Device.GarminAPI
 
                   foreach (Xml.Garmin.v2.Track_t track in lap.Track)
                   {
-                     var lastLocationPointWasInvalid = false;
+                     var previousPauseDetected = false;
 
                      if (track.Trackpoint != null)
                      {
@@ -317,7 +317,7 @@ namespace DravoVanSoftware.SportTracks.Device.GarminAPI
                            var point = track.Trackpoint[p];
                            // A point counts as paused until some channel supplies data for it.
                            bool isPaused = true;
-                           bool pointIsValid = false;
+                           bool pauseDetected = false;
 
                            // Points earlier than the previous one are dropped so every series
                            // stays ordered in time.
@@ -399,7 +399,7 @@ namespace DravoVanSoftware.SportTracks.Device.GarminAPI
                                                       double speed = XmlConvert.ToDouble(tputInternal.InnerText);
                                                       // The flag is true for a zero speed on a bike, and
                                                       // the pause logic below reads it as a stopped point.
-                                                      pointIsValid = speed == 0;
+                                                      pauseDetected = speed == 0;
                                                    }
                                                 }
                                              }
@@ -418,7 +418,7 @@ namespace DravoVanSoftware.SportTracks.Device.GarminAPI
                               {
                                  activity.TimerPauses.Add(new ValueRange<DateTime>(lastTrackPointTime, point.Time));
                               }
-                              else if (lastLocationPointWasInvalid && !pointIsValid && !isPaused)
+                              else if (previousPauseDetected && !pauseDetected && !isPaused)
                               {
                                  // Two stopped bike points in a row count as a pause only at the
                                  // start or end of a track.
@@ -432,7 +432,7 @@ namespace DravoVanSoftware.SportTracks.Device.GarminAPI
                            // the latest time read.
                            lastTrackPointTime = point.Time;
                            lastPauseState = isPaused;
-                           lastLocationPointWasInvalid = pointIsValid;
+                           previousPauseDetected = pauseDetected;
                         }
                      }
                      trackIndex++;

@@ -154,7 +154,7 @@ namespace DravoVanSoftware.SportTracks.Weather.Wunderground.Database
                 // write data, removing expired days (older than keepDays)
 
                 if (keepDays == 0)
-                    keepDays = 30;
+                    keepDays = WundergroundWeatherProvider.KeepDays;
 
                 DateTime oldestDate = DateTime.Today.AddDays(-keepDays);
 
