@@ -35,7 +35,7 @@ namespace Shell32
 		}
 	}
 
-#if false // duplicate of DShellFolderViewEvents in Interop.Shell32.2.cs, which is built
+#if false // duplicate of DShellFolderViewEvents in Interop.Shell32.Folder.cs, which is built
 	/// <summary>
 	/// These DispIds must match the dispatch numbers the shell uses when it raises each folder view
 	/// event.
