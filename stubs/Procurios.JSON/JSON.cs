@@ -1,4 +1,4 @@
-// Stand-in for the Procurios JSON decoder (Procurios.Public.JSON) that 003's FacebookService calls; it hands on to Newtonsoft.Json.
+// Stand-in for the Procurios JSON decoder (Procurios.Public.JSON) that the Facebook plug-in's FacebookService calls; it hands on to Newtonsoft.Json.
 using System.Collections;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;

@@ -1,4 +1,4 @@
-// Stand-in for Facebook: the Graph calls 003 makes (an account by id or "me", posting to and reading a feed) and a plain
+// Stand-in for Facebook: the Graph calls the Facebook plug-in makes (an account by id or "me", posting to and reading a feed) and a plain
 // log-in page in place of Facebook's web log-in, which issues the access tokens the Graph calls accept.
 using System;
 using System.Collections.Generic;

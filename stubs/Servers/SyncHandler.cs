@@ -1,4 +1,4 @@
-// Stand-in for the online sync service that 009 (OnlineSyncPlugin) talks to: accounts, linked logbooks, activities and gear, in memory.
+// Stand-in for the online sync service that the OnlineSyncPlugin talks to: accounts, linked logbooks, activities and gear, in memory.
 using System;
 using System.Collections.Generic;
 using System.Globalization;

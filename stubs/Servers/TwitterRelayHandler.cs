@@ -1,4 +1,4 @@
-// Stand-in for the vendor's Twitter relay that the Twitter plug-in (006) calls, and for the Twitter
+// Stand-in for the vendor's Twitter relay that the Twitter plug-in calls, and for the Twitter
 // sign-in page it leads to. Accounts, tokens and tweets are kept in memory.
 using System;
 using System.Collections.Generic;

@@ -1,4 +1,4 @@
-// Stand-in for the weather site that 007 (Wunderground) reads: its place search and its 5-day forecast pages.
+// Stand-in for the weather site that the Wunderground plug-in reads: its place search and its 5-day forecast pages.
 using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;

@@ -1,4 +1,4 @@
-// Stand-in for the Windows shell's Shell32.Folder (Interop.Shell32's Interop.Shell32): only Title, the
+// Stand-in for the Windows shell's Shell32.Folder (the Interop.Shell32 part): only Title, the
 // member DirectoryTree reads, built from this machine's DriveInfo.
 using System;
 using System.IO;

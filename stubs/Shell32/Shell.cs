@@ -1,5 +1,5 @@
-// Stand-in for the Windows shell object Shell32.Shell (COM "Shell.Application", Interop.Shell32's
-// Interop.Shell32): only NameSpace, the member DirectoryTree calls, with names taken from this
+// Stand-in for the Windows shell object Shell32.Shell (COM "Shell.Application", in the
+// Interop.Shell32 part): only NameSpace, the member DirectoryTree calls, with names taken from this
 // machine's drives through System.IO.DriveInfo instead of from the Windows shell.
 using System;
 using System.IO;
