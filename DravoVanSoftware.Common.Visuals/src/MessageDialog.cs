@@ -399,7 +399,7 @@ namespace DravoVanSoftware.Common.Visuals
       {
          base.OnPaint(e);
          // Drawn after the base paint so the row lies over the form background.
-         DrawButtonRowBackground(e.Graphics, (Form)this, theme);
+         DrawButtonRowBackground(e.Graphics, this, theme);
          if (image != null)
             e.Graphics.DrawImage(image, MessageDialog.imagePadding.Width, MessageDialog.imagePadding.Height);
       }

@@ -203,12 +203,12 @@ namespace DravoVanSoftware.Common.Visuals
         OnResize(EventArgs e)
         {
             base.OnResize(e);
-            // Despite the names, y is the left edge and x the top. Buttons line up right to left,
-            // 12 px from the right, 5 px from the bottom and 6 px apart. At 553 x 410 with 75 x 23
-            // buttons this gives Cancel 466, Finish 385, Next 304 and Prev 223, all at top 382.
-            int y = ClientRectangle.Width - btnCancel.Width - 12;
-            int x = ClientRectangle.Height - btnCancel.Height - 5;
-            btnCancel.Location = new Point(y, x);
+            // Buttons line up right to left, 12 px from the right, 5 px from the bottom and 6 px apart.
+            // At 553 x 410 with 75 x 23 buttons this gives Cancel 466, Finish 385, Next 304 and Prev
+            // 223, all at top 382.
+            int left = ClientRectangle.Width - btnCancel.Width - 12;
+            int top = ClientRectangle.Height - btnCancel.Height - 5;
+            btnCancel.Location = new Point(left, top);
             btnFinish.Location = new Point(btnCancel.Left - btnFinish.Width - 6, btnCancel.Top);
             btnNext.Location = new Point(btnFinish.Left - btnNext.Width - 6, btnCancel.Top);
             btnPrev.Location = new Point(btnNext.Left - btnPrev.Width - 6, btnCancel.Top);

@@ -179,7 +179,7 @@ namespace DravoVanSoftware.Common.Visuals.Chart
             disposableItems.Add(cursorHandOpen = CreateCursor(Resources.Cursor_HandOpen));
             disposableItems.Add(cursorHandClose = CreateCursor(Resources.Cursor_HandClose));
 
-            this.Disposed += new EventHandler(LineChart_Disposed);
+            this.Disposed += new EventHandler(ChartBase_Disposed);
             // Adding or removing a right axis re-lays out the chart.
             this.yAxisRight.CollectionChanged += new NotifyCollectionChangedEventHandler<IAxis>(OnYAxisRightPropertyChanged);
 
@@ -463,8 +463,8 @@ namespace DravoVanSoftware.Common.Visuals.Chart
                 bool bRedrawThis = bRedraw;
                 BeginUpdate();
 
-                float minValue = (float)axisMin[axis];
-                float maxValue = (float)axisMax[axis];
+                float minValue = axisMin[axis];
+                float maxValue = axisMax[axis];
                 if (maxValue < minValue)
                 {
                     minValue = 0;
@@ -656,7 +656,7 @@ namespace DravoVanSoftware.Common.Visuals.Chart
 
         #region Event Handlers
 
-        private void LineChart_Disposed(object sender, EventArgs e)
+        private void ChartBase_Disposed(object sender, EventArgs e)
         {
             foreach (IDisposable disposable in disposableItems)
             {
@@ -837,7 +837,7 @@ namespace DravoVanSoftware.Common.Visuals.Chart
                     {
                         float min = Math.Min(selectRangeValue, xValue);
                         float max = Math.Max(selectRangeValue, xValue);
-                        double pixelDiff = ((float)(max - min) * xAxis.PixelsPerValue);
+                        double pixelDiff = ((max - min) * xAxis.PixelsPerValue);
                         // A span of 5 px or less counts as a click and keeps only the anchor point
                         // selected.
                         if (pixelDiff > 5)
@@ -1379,8 +1379,8 @@ namespace DravoVanSoftware.Common.Visuals.Chart
 
             if (min.ContainsKey(axis) && max.ContainsKey(axis))
             {
-                float minValue = (float)min[axis];
-                float maxValue = (float)max[axis];
+                float minValue = min[axis];
+                float maxValue = max[axis];
                 // An inverted range is replaced by 0..1.
                 if (maxValue < minValue)
                 {
@@ -1446,8 +1446,8 @@ namespace DravoVanSoftware.Common.Visuals.Chart
         {
             if (axis == xAxis)
             {
-                axis.MinOriginValue = (float)Math.Min(0, minValue);
-                axis.MaxOriginFarValue = (float)Math.Max(0, maxValue);
+                axis.MinOriginValue = Math.Min(0, minValue);
+                axis.MaxOriginFarValue = Math.Max(0, maxValue);
             }
             else
             {
@@ -1568,7 +1568,7 @@ namespace DravoVanSoftware.Common.Visuals.Chart
         {
             if (!min.ContainsKey(axis))
                 min.Add(axis, value);
-            else if ((float)min[axis] > value)
+            else if (min[axis] > value)
                 min[axis] = value;
         }
 
@@ -1579,7 +1579,7 @@ namespace DravoVanSoftware.Common.Visuals.Chart
         {
             if (!max.ContainsKey(axis))
                 max.Add(axis, value);
-            else if ((float)max[axis] < value)
+            else if (max[axis] < value)
                 max[axis] = value;
         }
 
@@ -1931,7 +1931,7 @@ namespace DravoVanSoftware.Common.Visuals.Chart
             return cursorType;
         }
 
-        private void PaintLineToVerticalAxis(Graphics graphics, Pen penDash, Rectangle dataBounds, ChartDataSeries data, PointF value)
+        private void PaintLineToVerticalAxis(Graphics graphics, Pen pen, Rectangle dataBounds, ChartDataSeries data, PointF value)
         {
             if (float.IsNaN(value.X))
                 return;
@@ -1942,12 +1942,12 @@ namespace DravoVanSoftware.Common.Visuals.Chart
             if (axis == yAxis)
             {
                 graphics.SetClip(dataBounds);
-                graphics.DrawLine(penDash, yAxis.Bounds.Right, ptSelect.Y, ptSelect.X, ptSelect.Y);
+                graphics.DrawLine(pen, yAxis.Bounds.Right, ptSelect.Y, ptSelect.X, ptSelect.Y);
             }
             else
             {
                 graphics.SetClip(new Rectangle(dataBounds.Left, dataBounds.Top, axis.Bounds.Left - dataBounds.Left, dataBounds.Height));
-                graphics.DrawLine(penDash, axis.Bounds.Left, ptSelect.Y, ptSelect.X, ptSelect.Y);
+                graphics.DrawLine(pen, axis.Bounds.Left, ptSelect.Y, ptSelect.X, ptSelect.Y);
             }
 
         }
@@ -2281,13 +2281,13 @@ namespace DravoVanSoftware.Common.Visuals.Chart
         /// Cursor(Stream) reads the data in its constructor, so the stream can be closed right
         /// after.
         /// </summary>
-        private static Cursor CreateCursor(byte[] btyes)
+        private static Cursor CreateCursor(byte[] cursorBytes)
         {
             System.IO.Stream stream = null;
 
             try
             {
-                stream = new System.IO.MemoryStream(btyes);
+                stream = new System.IO.MemoryStream(cursorBytes);
                 return new Cursor(stream);
             }
             finally

@@ -527,7 +527,7 @@ namespace DravoVanSoftware.Common.Visuals.Chart {
 			// Look for a hit in the bars
 			if (points.Count == 1 || type == ChartDataSeries.Type.Bar) {
 				// Pixel row of value 0, the baseline bars grow from.
-				int xZeroPixel = ValueToPixel(dataBounds, new PointF(0, 0)).Y;
+				int yZeroPixel = ValueToPixel(dataBounds, new PointF(0, 0)).Y;
 				int barStart, barWidth;
 				GetBarLocation(out barStart, out barWidth);
 				for (int i = 0; i < points.Count; i++) {
@@ -536,11 +536,11 @@ namespace DravoVanSoftware.Common.Visuals.Chart {
 					int left = pixelPoint.X + barStart;
 					int right = left + barWidth;
 					int top = pixelPoint.Y;
-					int height = xZeroPixel - pixelPoint.Y;
+					int height = yZeroPixel - pixelPoint.Y;
 					// Bars for negative values hang below the baseline, so the top and height are
 					// swapped to keep the height positive.
-					if (pixelPoint.Y > xZeroPixel) {
-						top = xZeroPixel;
+					if (pixelPoint.Y > yZeroPixel) {
+						top = yZeroPixel;
 						height = -height;
 					}
 					if (ptMouse.X > left && ptMouse.X < right &&
@@ -743,7 +743,7 @@ namespace DravoVanSoftware.Common.Visuals.Chart {
 		}
 		private ChartBase.CursorType PaintBarData(Graphics graphics, Rectangle dataBounds, Point ptMouse, bool bPrinting) {
 			ChartBase.CursorType cursorType = ChartBase.CursorType.Default;
-			int xZeroPixel = ValueToPixel(dataBounds, new PointF(0, 0)).Y;
+			int yZeroPixel = ValueToPixel(dataBounds, new PointF(0, 0)).Y;
 
 			int barStart, barWidth;
 			GetBarLocation(out barStart, out barWidth);
@@ -766,9 +766,9 @@ namespace DravoVanSoftware.Common.Visuals.Chart {
 				int left = pixelPoint.X + barStart;
 				int right = left + barWidth;
 				int top = pixelPoint.Y;
-				int height = xZeroPixel - pixelPoint.Y;
-				if (pixelPoint.Y > xZeroPixel) {
-					top = xZeroPixel;
+				int height = yZeroPixel - pixelPoint.Y;
+				if (pixelPoint.Y > yZeroPixel) {
+					top = yZeroPixel;
 					height = -height;
 				}
 
@@ -787,10 +787,10 @@ namespace DravoVanSoftware.Common.Visuals.Chart {
 
 				if (bInSelectedRegion) {
 					graphics.FillRectangle(selectedBrush, left, top, barWidth, height);
-					graphics.DrawLine(selectedPen, right, pixelPoint.Y, right, xZeroPixel);
+					graphics.DrawLine(selectedPen, right, pixelPoint.Y, right, yZeroPixel);
 				} else {
 					graphics.FillRectangle(fillBrush, left, top, barWidth, height);
-					graphics.DrawLine(linePen, right, pixelPoint.Y, right, xZeroPixel);
+					graphics.DrawLine(linePen, right, pixelPoint.Y, right, yZeroPixel);
 				}
 				// hit
 				if (ptMouse.X >= left && ptMouse.X <= right &&

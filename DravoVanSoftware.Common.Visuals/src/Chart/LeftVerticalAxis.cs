@@ -177,7 +177,7 @@ namespace DravoVanSoftware.Common.Visuals.Chart
             float xValue = (float)(chart.xAxis.OriginValue + (pointMouse.X - chart.xAxis.Bounds.Left - chart.xAxis.PixelMargin) / chart.xAxis.PixelsPerValue);
             foreach (ChartDataSeries ds in chart.DataSeries)
             {
-               if (ds.ValueAxis == (IAxis)this)
+               if (ds.ValueAxis == this)
                {
                   // xValue is passed by ref, so the series may snap it to a nearby sample.
                   float yValue = ds.GetYValueAtX(ref xValue);
@@ -327,15 +327,15 @@ namespace DravoVanSoftware.Common.Visuals.Chart
       {
          // Magnify about the point where the drag started,
          // keeping its value at the same position.
-         int xMagnify = bounds.Bottom - ptLast.Y;
+         int yMagnify = bounds.Bottom - ptLast.Y;
          // valueMagnify is the value under the drag start. Solving for a new origin keeps it at
          // the same pixel.
-         double valueMagnify = originValue + xMagnify / pixelsPerValue;
+         double valueMagnify = originValue + yMagnify / pixelsPerValue;
 
          // How much did they change the zoom?
-         int xChange = ptLast.Y - ptMouse.Y;
+         int yChange = ptLast.Y - ptMouse.Y;
          // Change by .5% per pixel
-         double zoom = xChange * 0.005;
+         double zoom = yChange * 0.005;
          if (zoom >= 0)
             pixelsPerValue *= (1 + zoom);
          else
@@ -347,7 +347,7 @@ namespace DravoVanSoftware.Common.Visuals.Chart
          double farOrigin = maxOriginFarValue - bounds.Height / pixelsPerValue;
          // The origin is limited so the top edge never passes maxOriginFarValue. There is no lower
          // clamp here, so OriginValue's setter presumably enforces minOriginValue.
-         OriginValue = Math.Min(farOrigin, valueMagnify - xMagnify / pixelsPerValue);
+         OriginValue = Math.Min(farOrigin, valueMagnify - yMagnify / pixelsPerValue);
       }
 
       public void ChangeOrigin(Point pixelsChange)

@@ -417,11 +417,11 @@ namespace DravoVanSoftware.Common.Visuals.Forms
             popupImageFormat.Tree.RowData = imageFormatLabels;
             if (selected != null)
                 popupImageFormat.Tree.Selected = new object[] { selected };
-            popupImageFormat.ItemSelected += new TreeListPopup.ItemSelectedEventHandler(OnOPopupImageFormatItemSelected);
+            popupImageFormat.ItemSelected += new TreeListPopup.ItemSelectedEventHandler(OnPopupImageFormatItemSelected);
             popupImageFormat.Popup(imageTypeTextBox.Parent.RectangleToScreen(imageTypeTextBox.Bounds));
         }
 
-        private void OnOPopupImageFormatItemSelected(object sender, TreeListPopup.ItemSelectedEventArgs e)
+        private void OnPopupImageFormatItemSelected(object sender, TreeListPopup.ItemSelectedEventArgs e)
         {
             LabeledItem<ImageFormat> labeledItem = (LabeledItem<ImageFormat>)e.Item;
 
@@ -565,7 +565,7 @@ namespace DravoVanSoftware.Common.Visuals.Forms
                 if (this.Visible)
                 {
                     if (progressStatus.InvokeRequired)
-                        this.Invoke(new SetSetSavingCallback(this.SetSaving), new object[] { bSaving });
+                        this.Invoke(new SetSavingCallback(this.SetSaving), new object[] { bSaving });
                     else
                     {
                         // Only written on the UI thread. OnClosing and the Cancel button read it
@@ -598,7 +598,7 @@ namespace DravoVanSoftware.Common.Visuals.Forms
             catch { }
         }
 
-        private delegate void SetSetSavingCallback(bool bSaving);
+        private delegate void SetSavingCallback(bool bSaving);
         #endregion
 
         #region Toolstrip designer code

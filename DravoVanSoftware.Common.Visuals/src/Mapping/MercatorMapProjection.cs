@@ -44,8 +44,8 @@ namespace DravoVanSoftware.Common.Visuals.Mapping
       double M_2PI = 2.0 * Math.PI;
       double M_PI_180 = Math.PI / 180.0;
 
-      double degreeToPixelHorizontal = (double)(tileSize * Math.Pow(2, zoom)) / 360;
-      double degreeToPixelVertical = (double)(tileSize * Math.Pow(2, zoom)) / M_2PI;
+      double degreeToPixelHorizontal = tileSize * Math.Pow(2, zoom) / 360;
+      double degreeToPixelVertical = tileSize * Math.Pow(2, zoom) / M_2PI;
 
       Point center = new Point((int)(gpsOrigin.LongitudeDegrees * degreeToPixelHorizontal),
         (int)(0.5 * Math.Log((1.0 + Math.Sin(gpsOrigin.LatitudeDegrees * M_PI_180)) /
