@@ -916,7 +916,7 @@ namespace DravoVanSoftware.Common.Data.Fitness {
         private void AddTrackTimeOusideDistanceTrack() {
             if (allTrackEarliest != DateTime.MinValue && allTrackLatest != DateTime.MinValue) {
                 if (actualDistanceTrack.Count > 0 && actualDistanceTrack.StartTime != DateTime.MinValue) {
-                    DateTime distanceStart = (DateTime)actualDistanceTrack.StartTime;
+                    DateTime distanceStart = actualDistanceTrack.StartTime;
                     DateTime distanceEnd = actualDistanceTrack.EntryDateTime(actualDistanceTrack[actualDistanceTrack.Count - 1]);
                     if (allTrackEarliest < distanceStart) {
                         totalTimeMoving += DravoVanSoftware.Common.Data.Algorithm.DateTimeRangeSeries.TimeNotPaused(allTrackEarliest, distanceStart, activity.TimerPauses);
@@ -1209,19 +1209,19 @@ namespace DravoVanSoftware.Common.Data.Fitness {
                     }
                 }
             }
-            // Smoothing replaces the series. Its two speed outputs are not used.
+            // Smoothing replaces the series. Its minimum and maximum outputs are not used.
             if (options.ElevationSmoothingSeconds > 0) {
-                float minMetersPerSecond;
-                float maxMetersPerSecond;
-                smoothedElevationTrack = DravoVanSoftware.Common.Data.Algorithm.NumericTimeDataSeries.Smooth(smoothedElevationTrack, options.ElevationSmoothingSeconds, out minMetersPerSecond, out maxMetersPerSecond);
+                float unusedMin;
+                float unusedMax;
+                smoothedElevationTrack = DravoVanSoftware.Common.Data.Algorithm.NumericTimeDataSeries.Smooth(smoothedElevationTrack, options.ElevationSmoothingSeconds, out unusedMin, out unusedMax);
             }
             // determine min/max/beginning/end
             if (smoothedElevationTrack.Count > 0) {
                 // Only the minimum, maximum and average outputs are kept, with stopped or paused
                 // intervals excluded. Start and end elevation are taken straight from the series
                 // ends.
-                float avgForbidden1, avgForbidden2;
-                DravoVanSoftware.Common.Data.Algorithm.NumericTimeDataSeries.MinMaxAvgRange(smoothedElevationTrack, smoothedElevationTrack.StartTime, smoothedElevationTrack.StartTime.AddSeconds(smoothedElevationTrack[smoothedElevationTrack.Count - 1].ElapsedSeconds), NonMovingTimes, float.NaN, out avgForbidden1, out avgForbidden2, out lowestElevation, out highestElevation, out averageElevation);
+                float unusedStartValue, unusedEndValue;
+                DravoVanSoftware.Common.Data.Algorithm.NumericTimeDataSeries.MinMaxAvgRange(smoothedElevationTrack, smoothedElevationTrack.StartTime, smoothedElevationTrack.StartTime.AddSeconds(smoothedElevationTrack[smoothedElevationTrack.Count - 1].ElapsedSeconds), NonMovingTimes, float.NaN, out unusedStartValue, out unusedEndValue, out lowestElevation, out highestElevation, out averageElevation);
                 startingElevation = smoothedElevationTrack[0].Value;
                 endingElevation = smoothedElevationTrack[smoothedElevationTrack.Count - 1].Value;
             }
@@ -1366,9 +1366,9 @@ namespace DravoVanSoftware.Common.Data.Fitness {
             smoothedHeartRateTrack = new NumericTimeDataSeries();
             if (activity.HeartRatePerMinuteTrack != null && activity.HeartRatePerMinuteTrack.Count > 0) {
                 if (options.HeartRateSmoothingSeconds > 0) {
-                    float avgForbidden;
-                    float maxForbidden;
-                    smoothedHeartRateTrack = DravoVanSoftware.Common.Data.Algorithm.NumericTimeDataSeries.Smooth(activity.HeartRatePerMinuteTrack, options.HeartRateSmoothingSeconds, out avgForbidden, out maxForbidden);
+                    float unusedMin;
+                    float unusedMax;
+                    smoothedHeartRateTrack = DravoVanSoftware.Common.Data.Algorithm.NumericTimeDataSeries.Smooth(activity.HeartRatePerMinuteTrack, options.HeartRateSmoothingSeconds, out unusedMin, out unusedMax);
                 } else if (activity.HeartRatePerMinuteTrack != null && activity.HeartRatePerMinuteTrack.Count > 0) {
                     smoothedHeartRateTrack = activity.HeartRatePerMinuteTrack;
                 }
@@ -1376,8 +1376,8 @@ namespace DravoVanSoftware.Common.Data.Fitness {
                 // Minimum, maximum and average come from the smoothed series, with stopped or
                 // paused intervals excluded.
                 if (smoothedHeartRateTrack.Count > 0) {
-                    float avgForbidden1, avgForbidden2;
-                    DravoVanSoftware.Common.Data.Algorithm.NumericTimeDataSeries.MinMaxAvgRange(smoothedHeartRateTrack, smoothedHeartRateTrack.StartTime, smoothedHeartRateTrack.StartTime.AddSeconds(smoothedHeartRateTrack[smoothedHeartRateTrack.Count - 1].ElapsedSeconds), NonMovingTimes, float.NaN, out avgForbidden1, out avgForbidden2, out minimumHeartRate, out maximumHeartRate, out averageHeartRate);
+                    float unusedStartValue, unusedEndValue;
+                    DravoVanSoftware.Common.Data.Algorithm.NumericTimeDataSeries.MinMaxAvgRange(smoothedHeartRateTrack, smoothedHeartRateTrack.StartTime, smoothedHeartRateTrack.StartTime.AddSeconds(smoothedHeartRateTrack[smoothedHeartRateTrack.Count - 1].ElapsedSeconds), NonMovingTimes, float.NaN, out unusedStartValue, out unusedEndValue, out minimumHeartRate, out maximumHeartRate, out averageHeartRate);
                 }
             }
         }
@@ -1441,7 +1441,7 @@ namespace DravoVanSoftware.Common.Data.Fitness {
                     lapInfo.LapElapsed = info.TotalTime;
                     // The lap end is the lap's own time pushed out by any timer pauses that fall
                     // inside it.
-                    lapInfo.EndTime = DravoVanSoftware.Common.Data.Algorithm.DateTimeRangeSeries.AddTimeAndPauses(info.StartTime, (TimeSpan)lapInfo.LapElapsed, activity.TimerPauses);
+                    lapInfo.EndTime = DravoVanSoftware.Common.Data.Algorithm.DateTimeRangeSeries.AddTimeAndPauses(info.StartTime, lapInfo.LapElapsed, activity.TimerPauses);
                     lapInfo.PriorLap = priorLapInfo;
                     lapInfo.StartElapsed = (priorLapInfo != null) ? priorLapInfo.EndElapsed : TimeSpan.Zero;
                     lapInfo.Rest = info.Rest;
@@ -1917,9 +1917,9 @@ namespace DravoVanSoftware.Common.Data.Fitness {
             smoothedCadenceTrack = new NumericTimeDataSeries();
             if (activity.CadencePerMinuteTrack != null && activity.CadencePerMinuteTrack.Count > 0) {
                 if (options.CadenceSmoothingSeconds > 0) {
-                    float avgForbidden;
-                    float maxForbidden;
-                    smoothedCadenceTrack = DravoVanSoftware.Common.Data.Algorithm.NumericTimeDataSeries.Smooth(activity.CadencePerMinuteTrack, options.CadenceSmoothingSeconds, out avgForbidden, out maxForbidden);
+                    float unusedMin;
+                    float unusedMax;
+                    smoothedCadenceTrack = DravoVanSoftware.Common.Data.Algorithm.NumericTimeDataSeries.Smooth(activity.CadencePerMinuteTrack, options.CadenceSmoothingSeconds, out unusedMin, out unusedMax);
                 } else {
                     smoothedCadenceTrack = activity.CadencePerMinuteTrack;
                 }
@@ -1945,9 +1945,9 @@ namespace DravoVanSoftware.Common.Data.Fitness {
             smoothedPowerTrack = new NumericTimeDataSeries();
             if (activity.PowerWattsTrack != null && activity.PowerWattsTrack.Count > 0) {
                 if (options.PowerSmoothingSeconds > 0) {
-                    float avgForbidden;
-                    float maxForbidden;
-                    smoothedPowerTrack = DravoVanSoftware.Common.Data.Algorithm.NumericTimeDataSeries.Smooth(activity.PowerWattsTrack, options.PowerSmoothingSeconds, out avgForbidden, out maxForbidden);
+                    float unusedMin;
+                    float unusedMax;
+                    smoothedPowerTrack = DravoVanSoftware.Common.Data.Algorithm.NumericTimeDataSeries.Smooth(activity.PowerWattsTrack, options.PowerSmoothingSeconds, out unusedMin, out unusedMax);
                 } else {
                     smoothedPowerTrack = activity.PowerWattsTrack;
                 }

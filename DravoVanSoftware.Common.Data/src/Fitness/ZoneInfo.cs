@@ -146,14 +146,14 @@ namespace DravoVanSoftware.Common.Data.Fitness
                     // calculate HR for the range
                     if (smoothedHeartRateTrack != null && smoothedHeartRateTrack.Count > 0)
                     {
-                        float min = 0;
-                        float max = 0;
-                        float avg = 0;
+                        float startValue = 0;
+                        float endValue = 0;
+                        float minimum = 0;
                         float timeSeriesMax = 0;
                         float timeSeriesAvg = 0;
 
                         // NaN is passed as the empty marker, and NaN results are skipped below.
-                        Algorithm.NumericTimeDataSeries.MinMaxAvgRange(smoothedHeartRateTrack, range.Lower, range.Upper, pauses, Single.NaN, out min, out max, out avg, out timeSeriesMax, out timeSeriesAvg);
+                        Algorithm.NumericTimeDataSeries.MinMaxAvgRange(smoothedHeartRateTrack, range.Lower, range.Upper, pauses, Single.NaN, out startValue, out endValue, out minimum, out timeSeriesMax, out timeSeriesAvg);
                         if (!Single.IsNaN(timeSeriesMax))
                         {
                             MaximumHeartRate = Math.Max(MaximumHeartRate, timeSeriesMax);

@@ -194,8 +194,8 @@ namespace DravoVanSoftware.Common.Data.GPS
             {
                 float north = first.LatitudeDegrees;
                 float south = first.LatitudeDegrees;
-                float east = first.LongitudeDegrees;
                 float west = first.LongitudeDegrees;
+                float east = first.LongitudeDegrees;
                 // Positive longitudes are shifted by -360 into a second frame, so points on both
                 // sides of ±180 become contiguous: 179 becomes -181, next to -179.
                 float firstShifted = first.LongitudeDegrees > 0 ? first.LongitudeDegrees - 360 : first.LongitudeDegrees;
@@ -209,10 +209,8 @@ namespace DravoVanSoftware.Common.Data.GPS
                     south = Math.Min(south, location.LatitudeDegrees);
 
                     long2 = location.LongitudeDegrees;
-                    // The names are swapped here: "east" holds the smallest raw longitude and
-                    // "west" the largest. They are passed as west and east, in that order, below.
-                    east = Math.Min(east, long2);
-                    west = Math.Max(west, long2);
+                    west = Math.Min(west, long2);
+                    east = Math.Max(east, long2);
 
                     if (long2 > 0)
                     {
@@ -224,9 +222,9 @@ namespace DravoVanSoftware.Common.Data.GPS
 
                 // Whichever frame gives the narrower span wins. For points at 179 and -179, the
                 // raw span is 358 and the shifted span is 2, so the shifted frame is used.
-                if (Math.Abs(west - east) <= Math.Abs(maxLong - minLong))
+                if (Math.Abs(east - west) <= Math.Abs(maxLong - minLong))
                 {
-                    return new GPSBounds(new GPSLocation(north, east), new GPSLocation(south, west));
+                    return new GPSBounds(new GPSLocation(north, west), new GPSLocation(south, east));
                 }
                 else
                 {

@@ -67,12 +67,12 @@ namespace DravoVanSoftware.Common.Data.GPS
             else
             {
                 long elapsed = (long)(time - this.StartTime).TotalSeconds;
-                if (elapsed > (long)(ulong)data[index].ElapsedSeconds)
+                if (elapsed > data[index].ElapsedSeconds)
                     return false;
-                if (index > 0 && elapsed < (long)(ulong)data[index - 1].ElapsedSeconds)
+                if (index > 0 && elapsed < data[index - 1].ElapsedSeconds)
                     return false;
 
-                if (index == 0 && elapsed < (uint)data[index].ElapsedSeconds)
+                if (index == 0 && elapsed < data[index].ElapsedSeconds)
                 {
                     this.Add(time, point);
                 }

@@ -150,10 +150,10 @@ namespace DravoVanSoftware.Common.Data.Measurement
                 }
                 else
                 {
-                    string valuesutring = text.Substring(0, unitsStartIndex + 1);
-                    if (valuesutring.Length > 0)
+                    string numberText = text.Substring(0, unitsStartIndex + 1);
+                    if (numberText.Length > 0)
                     {
-                        parsedValue = double.Parse(valuesutring);
+                        parsedValue = double.Parse(numberText);
                         Energy.Units convertFrom = defaultUnits;
                         string unitsAbbr = text.Substring(unitsStartIndex+1).Trim(" .".ToCharArray()).ToLower();
                         if (unitsAbbr == "kj")

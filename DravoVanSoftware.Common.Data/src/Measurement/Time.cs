@@ -244,7 +244,7 @@ namespace DravoVanSoftware.Common.Data.Measurement
                 if (index == -1) return TimeSpan.Zero;
 
                 // No colons - units will be specified
-                long multiplier = 10000000;
+                long multiplier = TimeSpan.TicksPerSecond;
                 if (index == (text.Length - 1))
                 {
                     // No units specified - assume minutes
@@ -318,7 +318,7 @@ namespace DravoVanSoftware.Common.Data.Measurement
                 if (index == -1) return TimeSpan.Zero;
 
                 // No colons - units will be specified
-                long multiplier = 10000000;
+                long multiplier = TimeSpan.TicksPerSecond;
                 if (index == (text.Length - 1))
                 {
                     // No units specified - assume minutes
