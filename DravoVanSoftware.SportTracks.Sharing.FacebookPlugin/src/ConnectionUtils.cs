@@ -77,7 +77,7 @@ namespace DravoVanSoftware.SportTracks.Sharing.FacebookPlugin
                     {
                         proxy.Credentials = new NetworkCredential(settings.ProxyUsername, settings.ProxyPassword);
                     }
-                    m.Proxy = (IWebProxy)proxy;
+                    m.Proxy = proxy;
                 }
                 catch
                 {

@@ -148,10 +148,9 @@ namespace DravoVanSoftware.SportTracks.Sharing.FacebookPlugin
         }
 
 
-        public static bool AcceptAllCertifications(object sender, X509Certificate certification, X509Chain chain, SslPolicyErrors sslPolicyErrors)
+        public static bool AcceptValidCertificates(object sender, X509Certificate certification, X509Chain chain, SslPolicyErrors sslPolicyErrors)
         {
-            // Despite the name, a certificate is accepted only when the platform reported no
-            // policy errors.
+            // A certificate is accepted only when the platform reported no policy errors.
             return sslPolicyErrors == SslPolicyErrors.None;
         }
 
@@ -159,7 +158,7 @@ namespace DravoVanSoftware.SportTracks.Sharing.FacebookPlugin
         {
             // Registers the process-wide validation callback on every post, so it also governs
             // other HTTPS requests made through ServicePointManager after the first post.
-            ServicePointManager.ServerCertificateValidationCallback = new RemoteCertificateValidationCallback(AcceptAllCertifications);
+            ServicePointManager.ServerCertificateValidationCallback = new RemoteCertificateValidationCallback(AcceptValidCertificates);
             Stream respStream = null;
             MemoryStream blobWriter = null;
 

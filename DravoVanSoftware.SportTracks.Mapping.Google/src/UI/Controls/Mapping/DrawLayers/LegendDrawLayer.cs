@@ -52,7 +52,7 @@ namespace DravoVanSoftware.SportTracks.UI.Controls.Mapping.DrawLayers {
 
         public Length.Units DistanceUnits {
             // Falls back to miles when no host application is available.
-            get { return Plugin.Instance.Application != null ? (Length.Units) Plugin.Instance.Application.SystemPreferences.DistanceUnits : Length.Units.Mile; }
+            get { return Plugin.Instance.Application != null ? Plugin.Instance.Application.SystemPreferences.DistanceUnits : Length.Units.Mile; }
         }
 
         #region IMapDrawLayer Members
@@ -69,7 +69,7 @@ namespace DravoVanSoftware.SportTracks.UI.Controls.Mapping.DrawLayers {
             //Calculate the width of the legend bar
             const int paddingLeft = 70;
             const int legendBarWidth = 125;
-            const int legendBarHeigth = 26;
+            const int legendBarHeight = 26;
             const int startY = 31;
 
             // Ground distance covered by the nominal 125 pixel bar, e.g. 2 m per pixel gives 250
@@ -77,24 +77,24 @@ namespace DravoVanSoftware.SportTracks.UI.Controls.Mapping.DrawLayers {
             double meters = HorizontalMetersPerPixel(drawContext) * legendBarWidth;
             double feet = Length.Convert(meters, Length.Units.Meter, Length.Units.Foot);
 
-            Length.Units distanceUnits = Length.Units.Meter;
+            Length.Units metricUnits = Length.Units.Meter;
             int decimalsMeters;
             double legendDistanceMeters;
-            CalculateInfo(meters, legendBarMeters, ref distanceUnits, out decimalsMeters, out legendDistanceMeters);
+            CalculateInfo(meters, legendBarMeters, ref metricUnits, out decimalsMeters, out legendDistanceMeters);
 
-            Length.Units distanceUnits2 = Length.Units.Foot;
+            Length.Units imperialUnits = Length.Units.Foot;
             int decimalsFeet;
             double legendDistanceFeet;
-            CalculateInfo(feet, legendBarFeet, ref distanceUnits2, out decimalsFeet, out legendDistanceFeet);
+            CalculateInfo(feet, legendBarFeet, ref imperialUnits, out decimalsFeet, out legendDistanceFeet);
 
             double metersPerPixel = HorizontalMetersPerPixel(drawContext);
             // Each chosen round distance is turned back into its own pixel length, so the two tick
             // marks usually sit at different x positions.
-            int pixelsUpper = (int)(Length.Convert(legendDistanceMeters, distanceUnits, Length.Units.Meter) / metersPerPixel);
-            int pixelsLower = (int)(Length.Convert(legendDistanceFeet, distanceUnits2, Length.Units.Meter) / metersPerPixel);
+            int metricTickPixels = (int)(Length.Convert(legendDistanceMeters, metricUnits, Length.Units.Meter) / metersPerPixel);
+            int imperialTickPixels = (int)(Length.Convert(legendDistanceFeet, imperialUnits, Length.Units.Meter) / metersPerPixel);
 
             // The horizontal line spans the longer of the two scales.
-            int barWidth = Math.Max(pixelsUpper, pixelsLower);
+            int barWidth = Math.Max(metricTickPixels, imperialTickPixels);
 
             int x = paddingLeft;
             int y = drawContext.DrawRectangle.Height - startY;
@@ -104,31 +104,31 @@ namespace DravoVanSoftware.SportTracks.UI.Controls.Mapping.DrawLayers {
             using (Pen outerPen = new Pen(Color.White, 4f))
             using (Pen pen = new Pen(Color.Black, 2f)) {
                 //Left
-                drawContext.Graphics.DrawLine(outerPen, x, y, x, y + legendBarHeigth);
+                drawContext.Graphics.DrawLine(outerPen, x, y, x, y + legendBarHeight);
                 //Upper white
                 drawContext.Graphics.DrawLine(outerPen, x - 1, yLower, x + barWidth + 2, yLower);
                 //Beneath
-                drawContext.Graphics.DrawLine(outerPen, x + pixelsLower, y, x + pixelsLower, yLower);
+                drawContext.Graphics.DrawLine(outerPen, x + imperialTickPixels, y, x + imperialTickPixels, yLower);
                 //right
-                drawContext.Graphics.DrawLine(outerPen, x + pixelsUpper, yLower - 2, x + pixelsUpper, y + 26);
+                drawContext.Graphics.DrawLine(outerPen, x + metricTickPixels, yLower - 2, x + metricTickPixels, y + legendBarHeight);
                 //Left
-                drawContext.Graphics.DrawLine(pen, x, y + 1, x, y + (legendBarHeigth - 1));
+                drawContext.Graphics.DrawLine(pen, x, y + 1, x, y + (legendBarHeight - 1));
                 //Upper black
                 drawContext.Graphics.DrawLine(pen, x, yLower, x + barWidth, yLower);
                 //Beneath
-                drawContext.Graphics.DrawLine(pen, x + pixelsLower, y + 1, x + pixelsLower, yLower + 1);
+                drawContext.Graphics.DrawLine(pen, x + imperialTickPixels, y + 1, x + imperialTickPixels, yLower + 1);
                 //left
-                drawContext.Graphics.DrawLine(pen, x + pixelsUpper, yLower - 1, x + pixelsUpper, y + (legendBarHeigth - 1));
+                drawContext.Graphics.DrawLine(pen, x + metricTickPixels, yLower - 1, x + metricTickPixels, y + (legendBarHeight - 1));
             }
 
             //Render measurements
-            string textTemp = Length.ToString(legendDistanceFeet, distanceUnits2, "N" + decimalsFeet + "u");
+            string imperialText = Length.ToString(legendDistanceFeet, imperialUnits, "N" + decimalsFeet + "u");
             // Two decimals appear only for sub-mile bars, e.g. 2640 ft shown as 0.50 mi; whole
             // numbers otherwise.
-            string textLocal = Length.ToString(legendDistanceMeters, distanceUnits, "N" + decimalsMeters + "u");
+            string metricText = Length.ToString(legendDistanceMeters, metricUnits, "N" + decimalsMeters + "u");
             using (Font font = new Font("Arial", 11, GraphicsUnit.Pixel)) {
-                drawContext.Graphics.DrawString(textTemp, font, Brushes.Black, x + 4, y - 4);
-                drawContext.Graphics.DrawString(textLocal, font, Brushes.Black, x + 4, yLower + 2);
+                drawContext.Graphics.DrawString(imperialText, font, Brushes.Black, x + 4, y - 4);
+                drawContext.Graphics.DrawString(metricText, font, Brushes.Black, x + 4, yLower + 2);
             }
         }
 

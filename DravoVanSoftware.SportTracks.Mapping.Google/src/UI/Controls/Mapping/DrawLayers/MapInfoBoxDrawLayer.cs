@@ -648,13 +648,13 @@ namespace DravoVanSoftware.SportTracks.UI.Controls.Mapping.DrawLayers
         {
             if (visibleChangeHandlers.ContainsKey(infoBox))
             {
-                ((MapInfoBox)infoBox).VisibleChanged -= visibleChangeHandlers[infoBox];
+                infoBox.VisibleChanged -= visibleChangeHandlers[infoBox];
                 visibleChangeHandlers.Remove(infoBox);
             }
             if (boundsChangeHandlers.ContainsKey(infoBox))
             {
-                ((MapInfoBox)infoBox).LocationChanged -= boundsChangeHandlers[infoBox];
-                ((MapInfoBox)infoBox).ContentChanged -= boundsChangeHandlers[infoBox];
+                infoBox.LocationChanged -= boundsChangeHandlers[infoBox];
+                infoBox.ContentChanged -= boundsChangeHandlers[infoBox];
                 boundsChangeHandlers.Remove(infoBox);
             }
         }

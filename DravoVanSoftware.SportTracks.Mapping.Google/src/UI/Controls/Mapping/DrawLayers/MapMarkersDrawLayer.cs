@@ -445,7 +445,7 @@ namespace DravoVanSoftware.SportTracks.UI.Controls.Mapping.DrawLayers
             // Ticks are 100 ns, so Ticks / 10000 is wall-clock milliseconds; taking it modulo the
             // cycle length picks the same frame for every marker that shares the image, whenever
             // it is painted.
-            long msOffset = DateTime.Now.Ticks / 10000 % totalDuration;
+            long msOffset = DateTime.Now.Ticks / TimeSpan.TicksPerMillisecond % totalDuration;
 
             int activeFrameIndex = 0;
             // Walks the delays until the offset is used up. With delays 100, 200, 100 and an

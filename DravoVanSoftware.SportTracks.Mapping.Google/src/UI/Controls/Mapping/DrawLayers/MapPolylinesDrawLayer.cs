@@ -178,7 +178,7 @@ namespace DravoVanSoftware.SportTracks.UI.Controls.Mapping.DrawLayers
                 drawContext.Graphics.FillPath(borderBrush, path);
               }
             }
-            using (Pen linePen = new Pen(drawInfo.LineColor, (float)drawInfo.LineWidth))
+            using (Pen linePen = new Pen(drawInfo.LineColor, drawInfo.LineWidth))
             {
               linePen.EndCap = LineCap.Round;
               linePen.StartCap = LineCap.Round;
