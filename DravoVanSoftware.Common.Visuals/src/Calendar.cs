@@ -414,6 +414,21 @@ namespace DravoVanSoftware.Common.Visuals
         }
 
         /// <summary>
+        /// A calendar reached with the keyboard has no selection yet; it then starts at the first
+        /// day of FirstMonth.
+        /// </summary>
+        internal void InitSelection() {
+            if (EndSelection == DateTime.MinValue) {
+                if (StartSelection != DateTime.MinValue) {
+                    EndSelection = StartSelection;
+                } else {
+                    StartSelection = new DateTime(FirstMonth.Year, FirstMonth.Month, 1);
+                    EndSelection = new DateTime(FirstMonth.Year, FirstMonth.Month, 1);
+                }
+            }
+        }
+
+        /// <summary>
         /// Marked one selected date boldly.
         /// </summary>
         /// <param name="date">The desired date.</param>
@@ -982,14 +997,7 @@ namespace DravoVanSoftware.Common.Visuals
 
                 /* if calendar reached with keyboard, startselection is empty; set startselection to firstmonth and 
                  * triggers DayClick event with firstmonth */
-                if (calendar.EndSelection == DateTime.MinValue) {
-                    if (calendar.StartSelection != DateTime.MinValue) {
-                        calendar.EndSelection = calendar.StartSelection;
-                    } else {
-                        calendar.StartSelection = new DateTime(calendar.FirstMonth.Year, calendar.FirstMonth.Month, 1);
-                        calendar.EndSelection = new DateTime(calendar.FirstMonth.Year, calendar.FirstMonth.Month, 1);
-                    }
-                }
+                calendar.InitSelection();
 
                 bool monthChanged = false;
 
@@ -1350,7 +1358,7 @@ namespace DravoVanSoftware.Common.Visuals
             public void OnKeyDown(KeyEventArgs e) {
                 switch (e.KeyCode) {
                     case Keys.Up:
-                        InitSelection();
+                        calendar.InitSelection();
                         calendar.StartSelection = calendar.StartSelection.AddDays(-7);
                         calendar.EndSelection = calendar.EndSelection.AddDays(-7);
                         e.Handled = true;
@@ -1362,7 +1370,7 @@ namespace DravoVanSoftware.Common.Visuals
                         e.Handled = true;
                         break;
                     case Keys.Left:
-                        InitSelection();
+                        calendar.InitSelection();
                         calendar.StartSelection = calendar.StartSelection.AddDays(-1);
                         calendar.EndSelection = calendar.EndSelection.AddDays(-1);
                         e.Handled = true;
@@ -1373,7 +1381,7 @@ namespace DravoVanSoftware.Common.Visuals
                         e.Handled = true;
                         break;
                     case Keys.PageUp:
-                        InitSelection();
+                        calendar.InitSelection();
                         calendar.StartSelection = calendar.StartSelection.AddMonths(-1);
                         calendar.EndSelection = calendar.EndSelection.AddMonths(-1);
                         calendar.Invalidate();
@@ -1818,13 +1826,6 @@ namespace DravoVanSoftware.Common.Visuals
                         }
                     }
                 }
-            }
-
-            private void InitSelection() {
-                if (calendar.StartSelection == DateTime.MinValue)
-                    calendar.StartSelection = new DateTime(calendar.FirstMonth.Year, calendar.FirstMonth.Month, 1);
-                if (calendar.EndSelection == DateTime.MinValue)
-                    calendar.EndSelection = calendar.StartSelection;
             }
 
             private bool IsRightToLeft {
