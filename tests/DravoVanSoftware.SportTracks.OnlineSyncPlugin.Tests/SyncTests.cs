@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
+using System.ComponentModel;
 using System.Linq;
+using System.Threading;
 using DravoVanSoftware.Common.Data.Fitness;
 using DravoVanSoftware.SportTracks.Host;
 using DravoVanSoftware.SportTracks.OnlineSyncPlugin.Service;
@@ -155,6 +157,47 @@ namespace DravoVanSoftware.SportTracks.OnlineSyncPlugin.Tests
             Assert.Equal(0, RemoteId(activity));
             Assert.IsType<SubscriptionExpiredDialog>(Notices.Single());
             Assert.Equal(ResourceLookup.UI_Text_IncorrectUsernamePassword, Synchronizer.Instance.ErrorText);
+
+            // The refused run left nothing queued, so the next save pushes.
+            Push(logbook);
+            Assert.NotEqual(0, RemoteId(activity));
+        }
+
+        [Fact]
+        public void StoppedRunLeavesNothingQueuedForTheNextSave()
+        {
+            Logbook logbook = NewLogbook();
+            SignIn(logbook);
+            WaitIdle();
+            Activity activity = AddActivity(logbook, Monday.AddYears(-2), "Stopped", 1000, 600);
+
+            // The run is stopped as it starts, once the save has queued a push behind the pull.
+            ManualResetEvent pushQueued = new ManualResetEvent(false);
+            bool stop = true;
+            PropertyChangedEventHandler stopper = delegate(object sender, PropertyChangedEventArgs e)
+            {
+                if (e.PropertyName == "SyncInfo") pushQueued.Set();
+                if (e.PropertyName == "SyncWorker" && stop && Synchronizer.Instance.IsWorking)
+                {
+                    stop = false;
+                    Synchronizer.Instance.StopWorking();
+                    pushQueued.WaitOne(5000);
+                }
+            };
+            Synchronizer.Instance.PropertyChanged += stopper;
+            try
+            {
+                Synchronizer.Instance.QueueSyncPull();
+                Push(logbook);
+            }
+            finally
+            {
+                Synchronizer.Instance.PropertyChanged -= stopper;
+            }
+            Assert.Equal(0, RemoteId(activity));
+
+            Push(logbook);
+            Assert.NotEqual(0, RemoteId(activity));
         }
     }
 }

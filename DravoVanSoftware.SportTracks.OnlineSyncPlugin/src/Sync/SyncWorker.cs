@@ -153,7 +153,8 @@ namespace DravoVanSoftware.SportTracks.OnlineSyncPlugin.Sync
                 ISyncOperation operation = null;
                 lock (this)
                 {
-                    // Once canceled, the loop stops but any remaining operations stay queued.
+                    // Once canceled, the loop stops and the remaining operations, bound to this
+                    // run's context, are dropped with it.
                     if (operations.Count > 0 && !canceled)
                     {
                         operation = operations[0];
@@ -166,6 +167,7 @@ namespace DravoVanSoftware.SportTracks.OnlineSyncPlugin.Sync
                         // SyncPull or SyncPush then either lands before this point and gets run,
                         // or sees IsWorking false and starts a new loop.
                         workerContext = null;
+                        operations.Clear();
                         OnPropertyChanged("IsWorking");
                         break;
                     }
